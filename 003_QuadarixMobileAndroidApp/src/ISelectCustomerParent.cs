@@ -1,0 +1,12 @@
+namespace Quadarix.Mobile.AndroidApp
+{
+    /// <summary>
+    /// Host contract for picking, adding or editing a customer.
+    /// </summary>
+    public interface ISelectCustomerParent
+    {
+        void EditCustomer(int position);
+        void AddCustomer();
+        void MoveOn(int id);
+    }
+}

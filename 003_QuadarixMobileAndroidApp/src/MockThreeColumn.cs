@@ -1,0 +1,16 @@
+using Quadarix.Mobile.ViewModels;
+
+namespace Quadarix.Mobile.AndroidApp
+{
+    /// <summary>
+    /// Plain settable holder for the three text columns of a row.
+    /// </summary>
+    public class MockThreeColumn : IThreeColumnData
+    {
+        public string Left { get; set; }
+        public string Middle { get; set; }
+        public string Right { get; set; }
+
+
+    }
+}

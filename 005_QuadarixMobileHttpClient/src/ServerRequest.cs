@@ -1,0 +1,33 @@
+using System;
+using Quadarix.Mobile.ViewModels;
+
+namespace Quadarix.Mobile.HttpClient
+{
+    public class ServerRequest : IPostRequest
+    {
+        public int Server { get; set; }
+        public string Address { get; set; }
+        public Zone[] Zones { get; set; }
+        public ServerAction? Action { get; set; }
+        public int? FlowMeter { get; set; }
+        public int? ScheduleNumber { get; set; }
+
+        public string PostBody()
+        {
+            // This result is thrown away; the one below is what gets sent.
+            Parser.PostZoneArray(Zones);
+            return Parser.GetPostDictionary(
+                "Server", Server.ToString(),
+                "Address", this.Address == null ? null : this.Address,
+                "Zones", Zones == null ? null : Parser.PostZoneArray(Zones),
+                "Flow", FlowMeter.HasValue ? FlowMeter.Value.ToString() : null,
+                "Schedule", ScheduleNumber.HasValue ? ScheduleNumber.Value.ToString() : null,
+                "Action", this.Action.HasValue ? Parser.EnumToIntString(this.Action.Value) : null);
+        }
+
+        public string GetToken()
+        {
+            return TokenConsts.POST_SERVER;
+        }
+    }
+}
