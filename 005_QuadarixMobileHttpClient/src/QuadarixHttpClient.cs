@@ -75,7 +75,7 @@ namespace Quadarix.Mobile.HttpClient {
             ZonePositionResponse zonePosition = await Get<ZonePositionResponse>();
             // The server and zone selection posts below are issued only after any programming
             // session has been exited.
-            if (zonePosition.Status == ZonePositionStatus.PROGRAMMING_MODE) {
+            if (zonePosition.Status == ZonePositionStatus.ProgrammingMode) {
                 await ExitProgramming(zoneId);
                 _progress.ShowProgressDialog(loadingText, false);
             }
@@ -169,7 +169,7 @@ namespace Quadarix.Mobile.HttpClient {
 
                     SprinklerHealthResponse health = await Get<SprinklerHealthResponse>();
 
-                    if (health.Error != null && health.Error != SprinklerHealthError.NONE) {
+                    if (health.Error != null && health.Error != SprinklerHealthError.None) {
                         SprinklerHealthEvent newEvent = health.GetHealthEvent(getServerResponse.Server);
                         events.Add(newEvent);
                     }
@@ -278,7 +278,7 @@ namespace Quadarix.Mobile.HttpClient {
         public async Task<ZonePositionResponse> SubmitManualChange(ManualViewModel manual, ManualRun run) {
             
             ZonePositionResponse status = await Get<ZonePositionResponse>();
-            if(status.Status == ZonePositionStatus.PROGRAMMING_MODE) {
+            if(status.Status == ZonePositionStatus.ProgrammingMode) {
                 ZoneStatusResponse zoneResponse = await Get<ZoneStatusResponse>();
                 await ExitAndWait(zoneResponse.Zone);
             }
@@ -466,7 +466,7 @@ namespace Quadarix.Mobile.HttpClient {
             Log("Starting positioning");
 
             ZonePositionResponse response = await Get<ZonePositionResponse>();
-            if (response.Status != ZonePositionStatus.PROGRAMMING_MODE) {
+            if (response.Status != ZonePositionStatus.ProgrammingMode) {
                 if (ShouldSendManualOff(response.Status)) {
                     await SendManualOff(zone);
                 }
@@ -541,7 +541,7 @@ namespace Quadarix.Mobile.HttpClient {
                 ServerResponse server = null;
                 try {
                     server = await Get<ServerResponse>();
-                    SensorOption sensorOption = SensorOption.NONE;
+                    SensorOption sensorOption = SensorOption.None;
                     //pull sensor type
 
                     ZoneRunTimeResponse zoneRunTime = await Get<ZoneRunTimeResponse>();
@@ -560,7 +560,7 @@ namespace Quadarix.Mobile.HttpClient {
                     // Only an unknown token on the run-time read leaves server set, so that server
                     // is still listed with SensorOption NONE.
                     if (server != null) {
-                        server.Fill(serversModel, SensorOption.NONE);
+                        server.Fill(serversModel, SensorOption.None);
                     }
                 }
                 server = null;
@@ -607,7 +607,7 @@ namespace Quadarix.Mobile.HttpClient {
             }
             catch (UnknownTokenResponse) {
                 // No exception reaches the caller here; the failure is reported through IsError.
-                return new Quadarix.Mobile.ViewModels.Server() {Address = address, Zones = zones, SensorOption = SensorOption.NONE, Flow = flow, IsError = true };
+                return new Quadarix.Mobile.ViewModels.Server() {Address = address, Zones = zones, SensorOption = SensorOption.None, Flow = flow, IsError = true };
             }
         }
 
@@ -636,7 +636,7 @@ namespace Quadarix.Mobile.HttpClient {
                 return editedServer;
             }
             catch (UnknownTokenResponse) {
-                return new Quadarix.Mobile.ViewModels.Server() { Address = address, Zones = zones, SensorOption = SensorOption.NONE, Flow = flow, IsError = true };
+                return new Quadarix.Mobile.ViewModels.Server() { Address = address, Zones = zones, SensorOption = SensorOption.None, Flow = flow, IsError = true };
             }
         }
 
@@ -698,7 +698,7 @@ namespace Quadarix.Mobile.HttpClient {
             //get status
             ZonePositionResponse response = await Get<ZonePositionResponse>();
             // Anything other than READY is treated as needing an exit.
-            if (response.Status != ZonePositionStatus.READY) {
+            if (response.Status != ZonePositionStatus.Ready) {
                 //This tells the device to go back to any current scheduled stuff
                 await ExitAndWait(zone);
 
@@ -827,7 +827,7 @@ namespace Quadarix.Mobile.HttpClient {
             if (response != null && response.Delay > 0) {
                 // NO_SPRINKLER adds 4 seconds. Together with the extra second at the end, a
                 // reported Delay of 2 waits 7 seconds.
-                if(response.Status == ZonePositionStatus.NO_SPRINKLER && response.Delay > 0) {
+                if(response.Status == ZonePositionStatus.NoSprinkler && response.Delay > 0) {
                     Logger.Debug("Response is no sprinkler, so adding delay");
                     //add the change time since it shows that we're still not ready yet!
                     response.Delay += 4;
@@ -862,11 +862,11 @@ namespace Quadarix.Mobile.HttpClient {
         }
 
         private bool ShouldSendManualOff(ZonePositionStatus status) {
-            return status == ZonePositionStatus.WATERING || status == ZonePositionStatus.RUNNING_FLUSH;
+            return status == ZonePositionStatus.Watering || status == ZonePositionStatus.Flush;
         }
 
         private bool ShouldSendOff(ZonePositionStatus status) {
-            return status == ZonePositionStatus.PROGRAMMING_MODE || status == ZonePositionStatus.TEST;
+            return status == ZonePositionStatus.ProgrammingMode || status == ZonePositionStatus.Test;
         }
 
         private async Task ExitZoneIfNeccesary() {

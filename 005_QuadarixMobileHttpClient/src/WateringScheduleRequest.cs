@@ -28,15 +28,15 @@ namespace Quadarix.Mobile.HttpClient
 			{
 				return null;
 			}
-            if (ScheduleItem.GetWateringType() == WaterDays.Days)
+            if (ScheduleItem.GetWateringType() == WaterDays.IndividualDays)
             {
                 return Parser.ParseBoolArray(((IndividualDaysWateringItem)ScheduleItem).DaysToWater);
             }
-            if (ScheduleItem.GetWateringType() == WaterDays.EvenOdd)
+            if (ScheduleItem.GetWateringType() == WaterDays.EvenOddDays)
             {
                 return Parser.ParseBoolToInt(((EvenOddWateringItem)ScheduleItem).WaterOddDays);
             }
-            if (ScheduleItem.GetWateringType() == WaterDays.XDaysOut)
+            if (ScheduleItem.GetWateringType() == WaterDays.EveryXDays)
             {
                 return ((EveryXDaysWateringItem)ScheduleItem).WaterEveryXDays.ToString();
             }

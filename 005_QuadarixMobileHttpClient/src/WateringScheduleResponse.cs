@@ -59,17 +59,17 @@ namespace Quadarix.Mobile.HttpClient
                 WaterDays type = ParseType(dictionary.GetValueFromDictionaryLog("Type"));
                 DateTime time = ParseMilitaryTime(dictionary.GetValueFromDictionaryLog("Start"));
                 string schedule = dictionary.GetValueFromDictionaryLog("Day");
-                if (type == WaterDays.EvenOdd) 
+                if (type == WaterDays.EvenOddDays) 
                 {
                     // Day holds 0 or 1 for EvenOdd, a digit per day for Days, or a count for
                     // XDaysOut.
                     ScheduleItem = new EvenOddWateringItem(Convert.ToBoolean(Convert.ToInt16(schedule)), time, (int)RunTime.TotalMinutes, Server);
                 }
-                else if(type == WaterDays.Days)
+                else if(type == WaterDays.IndividualDays)
                 {
                     ScheduleItem = new IndividualDaysWateringItem(Parser.ParseBoolArray(schedule), time, (int)RunTime.TotalMinutes, Server);
                 }
-                else if(type == WaterDays.XDaysOut)
+                else if(type == WaterDays.EveryXDays)
                 {
                     ScheduleItem = new EveryXDaysWateringItem(int.Parse(schedule), time, (int)RunTime.TotalMinutes, Server);
                 }

@@ -20,7 +20,9 @@ namespace Quadarix.Mobile.ViewModels
         NoServer,
         NoSprinkler,
         Flush,
-        NoController = 100
+        NoController = 100,
+        ProgrammingMode,
+        Test
     }
 
     public enum WaterDays

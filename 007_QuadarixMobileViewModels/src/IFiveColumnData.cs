@@ -50,6 +50,7 @@ namespace Quadarix.Mobile.ViewModels
     {
         EightValve,
         TwoSensor,
-        ThreeSensor
+        ThreeSensor,
+        None
     }
 }
