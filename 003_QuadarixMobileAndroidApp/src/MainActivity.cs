@@ -690,22 +690,22 @@ namespace Quadarix.Mobile.AndroidApp
 
         public void LoadSchedule(int serverId, int zoneId)
         {
-            AppData.Instance.AppLogic.LoadSchedule(serverId, zoneId);
+            AppData.Instance.AppLogic.LoadSchedules(serverId, zoneId);
         }
 
         public void ChangeScheduleNumber(int scheduleNumber)
         {
-            AppData.Instance.AppLogic.ChangeScheduleNumber(scheduleNumber);
+            AppData.Instance.AppLogic.ChangeSchedule(scheduleNumber);
         }
 
         public void SubmitScheduleNumberChange(int scheduleNumber)
         {
-            AppData.Instance.AppLogic.SubmitManualScheduleNumber(scheduleNumber);
+            AppData.Instance.AppLogic.ChangeScheduleNumberManual(scheduleNumber);
         }
 
         public void SetRevolutions(int zone, int revolutions)
         {
-            AppData.Instance.AppLogic.SetRevolutions(zone, revolutions);
+            AppData.Instance.AppLogic.SetZoneRevolutions(zone, revolutions);
         }
 
         public void SetCurrentSchedule(ScheduleItem item, bool enabled)
@@ -715,7 +715,7 @@ namespace Quadarix.Mobile.AndroidApp
 
         public void SetDuration(int zone, int mins)
         {
-            AppData.Instance.AppLogic.SetDuration(zone, mins);
+            AppData.Instance.AppLogic.SetZoneMinutes(zone, mins);
         }
 
         public void SubmitValveChange(int zone, SensorOption option)

@@ -1,7 +1,6 @@
 using QuadaRix.Mobile.Logger;
 using Quadarix.Mobile.HttpClient;
 using Quadarix.Mobile.ViewModels;
-using Quadarix.Mobile.Core.Models;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -11,7 +10,7 @@ namespace Quadarix.Mobile.Core
     public partial class ApplicationLogic : IProgress
     {
         /// <summary>
-        /// Switches the active controller by refreshing its firmware information. Returns false
+        /// Switches the active controller on the device and takes over its zones. Returns false
         /// only when serverId is already current; true means a switch was attempted, whether or not
         /// it succeeded.
         /// </summary>
@@ -21,10 +20,10 @@ namespace Quadarix.Mobile.Core
             if (CurrentServer == serverId)
                 return false;
 
-            SprinklerHealthResponse response = null;
+            ServerResponse response = null;
             bool success = await HttpHelper.ExecuteRequestAsync(async () =>
             {
-                response = await _httpClient.RefreshFirmwareInformation();
+                response = await _httpClient.ChangeServerIfNeccesary(serverId);
             }, _appLayer, _appLayer.GetTranslation("changing_server"));
 
             // State and navigation change only when the request succeeded and returned a response,
@@ -70,13 +69,10 @@ namespace Quadarix.Mobile.Core
             // outcome and may run off the UI thread.
             Task.Run(async () =>
             {
-                // Captures the server id at this moment, so the connecting page shows the
-                // controller being moved even if CurrentServer changes later.
-                var nextPage = new ConnectingViewModel(CurrentServer);
                 bool success = await HttpHelper.ExecuteRequestAsync(async () =>
                 {
-                    await _httpClient.RolloverToPrivateNetwork(CurrentServer, networkName, password, Platform.CurrentPlatform, System.Threading.CancellationToken.None);
-                }, _appLayer, _appLayer.GetTranslation("connecting"), true, true, successPage: nextPage);
+                    await _httpClient.RolloverToPrivateNetwork(CurrentServer, networkName, password);
+                }, _appLayer, _appLayer.GetTranslation("connecting"), true, true);
 
                 callback?.Invoke(success);
             });
@@ -102,7 +98,7 @@ namespace Quadarix.Mobile.Core
 
         public void ShowIndeterminant(int seconds)
         {
-            _appLayer.ShowWaitProgress(seconds);
+            _appLayer.ShowWaitProgress(seconds, null);
         }
 
         public void DismissIndeterminant()
@@ -122,31 +118,7 @@ namespace Quadarix.Mobile.Core
 
         private void ShowEditServerInvalidServerNumberPrompt()
         {
-            ShowZoneError(ZonePositionStatus.ServerNumberTaken);
-        }
-
-        public async Task OnDashboardLoaded()
-        {
-            var model = _appLayer.CurrentModel as DashboardViewModel;
-            model = await _httpClient.LoadDashboard(!_initialized, CurrentServer, ServersAvailable?.ToArray(), CurrentZone, _appLayer.GetTranslation("loading_dashboard"));
-        }
-
-        public async Task LoadDashboard()
-        {
-            var currentModel = _appLayer.CurrentModel;
-
-            // Navigates only when the dashboard is not already shown, so repeated loads do not
-            // push a second dashboard page.
-            if ((currentModel is DashboardViewModel) == false)
-            {
-                var dashboard = new DashboardViewModel();
-                _appNav.Navigate(dashboard);
-            }
-
-            await HttpHelper.ExecuteRequestAsync(async () =>
-            {
-                await OnDashboardLoaded();
-            }, _appLayer, _appLayer.GetTranslation("loading_dashboard"));
+            ShowZoneError(ZonePositionStatus.ServerError);
         }
 
         public async Task ClearZoneError(int zone)
@@ -182,15 +154,6 @@ namespace Quadarix.Mobile.Core
                 CurrentZone = model.Zone;
                 _appNav.LoadManual(model);
             }
-        }
-
-        public async Task CheckManualStatus()
-        {
-            ManualViewModel model = null;
-            bool success = await HttpHelper.ExecuteRequestAsync(async () =>
-            {
-                model = await _httpClient.CheckManualStatus(CurrentServer, CurrentZone);
-            }, _appLayer, _appLayer.GetTranslation("checking_manual_status"));
         }
 
         /// <summary>

@@ -2,18 +2,10 @@ using System;
 using System.Threading.Tasks;
 
 using Quadarix.Mobile.ViewModels;
-using Quadarix.Mobile.UI.Context;
-using Quadarix.Mobile.UI.Controller;
-
-using QuadaRix.Mobile.HttpClient.Responses;
 
 using QuadaRix.Mobile.Logger;
 
 using Quadarix.Mobile.HttpClient;
-
-using Quadarix.Mobile.Settings;
-using Quadarix.Mobile.DbHandlers;
-using Quadarix.Mobile.DbHandlers.Models;
 
 namespace Quadarix.Mobile.Core
 {
@@ -115,7 +107,7 @@ namespace Quadarix.Mobile.Core
             SetRevolutionsResult model = null;
             var success = await HttpHelper.ExecuteRequestAsync(async delegate
             {
-                model = await _httpClient.SetRevolutions(CurrentServer, CurrentZones, CurrentZone, revs);
+                model = await _httpClient.SetRevolutions(CurrentServer, zone, revs, CurrentZone);
             }, _appLayer, _appLayer.GetTranslation("setting_revs"));
 
             // Unlike the schedule methods, this one also requires a non-null result before it

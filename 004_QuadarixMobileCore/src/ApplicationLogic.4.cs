@@ -35,7 +35,7 @@ namespace Quadarix.Mobile.Core
                         : _appLayer.GetTranslation("zone_not_calibrated"),
                     _appLayer.GetTranslation("zone_calibrated_message"), _appLayer.GetTranslation("yes_calibrate"),
                     _appLayer.GetTranslation("no"), async () => { await Calibrate(model.ServerId, model.Zone); },
-                    () => { ShowProgrammingPrompt(model.ServerId, model.Zone); });
+                    () => { ShowProgrammingPrompt(model.ServerId, model.Zone, null); });
             }
         }
 
@@ -101,7 +101,7 @@ namespace Quadarix.Mobile.Core
                 model = await _httpClient.SetCurrentSchedule(CurrentServer, item, enabled, CurrentZones, CurrentZone);
             }, _appLayer, _appLayer.GetTranslation("setting_schedule_item")) && model != null)
             {
-                _appNav.LoadSchedule(model);
+                _appNav.LoadSchedule(model, true);
             }
         }
         #endregion

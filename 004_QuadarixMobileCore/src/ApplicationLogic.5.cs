@@ -125,24 +125,6 @@ namespace Quadarix.Mobile.Core
             HandleZonePositionResponse(response, null, null, true);
         }
 
-        /// <summary>
-        /// Declared async void, so callers cannot await it and it runs without a progress message.
-        /// Errors reach the caller only through the cleared zone manager.
-        /// </summary>
-        public async void SetPointDistance(int pointId, int inches)
-        {
-            Logger.Debug($"Setting point distance point: {pointId} distance: {inches}");
-            bool success = await  HttpHelper.ExecuteRequestAsync(async () =>
-            {
-                await _httpClient.SetPointDistance(pointId, inches);
-            }, _appLayer, null, false, true, null);
-            // On failure the locally held zone state is cleared.
-            if (!success)
-            {
-                _zoneManager.Clear();
-            }
-        }
-
         public async Task SavePoints()
         {
             ZonePositionResponse response = null;
@@ -179,12 +161,9 @@ namespace Quadarix.Mobile.Core
             }
         }
 
-        public async Task GoToPosition(int angle)
+        public async Task GoToPosition(int currentPosition, int angle)
         {
             Logger.Debug("going to position with angle: " + angle);
-            // The current position is read before the request is sent, so the device receives the
-            // position held at call time.
-            int currentPosition = _zoneManager.CurrentPosition();
             ZonePositionResponse response = null;
             var success = await HttpHelper.ExecuteRequestAsync(async () => response = await _httpClient.GoToPosition(currentPosition, angle), 
                                                _appLayer, 

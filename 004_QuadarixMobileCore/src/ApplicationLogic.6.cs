@@ -1,7 +1,5 @@
 using System;
 using Quadarix.Mobile.HttpClient;
-using Quadarix.Mobile.HttpClient.State;
-using ApplicationState = Quadarix.Mobile.ViewModels.ApplicationState;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Linq;
@@ -16,7 +14,7 @@ namespace Quadarix.Mobile.Core
 		/// Removes the stored spray position held in point from CurrentZone; navigation happens
 		/// only if the request reports success.
 		/// </summary>
-		public async Task DeletePosition() {
+		public async Task DeletePosition(ZonePoint point) {
             Logger.Debug("Deleting point with id: " + point.Id + " angle: " + point.Angle);
             ZonePositionResponse response = null;
 
@@ -36,49 +34,6 @@ namespace Quadarix.Mobile.Core
                 });
             }
 		}
-
-        public async Task RecallZone()
-        {
-            ZonePositionResponse response = null;
-            
-            var x = await _httpClient.RecallZone(CurrentZone);
-
-            response = x;
-            
-            // A response that is still running ends here with no navigation, so the success screen
-            // is never shown for an unfinished recall.
-            if (response.IsRunning)
-                return;
-
-            HandleZonePositionResponse(response, finished =>
-            {
-                _appNav.RecallZoneSuccess(finished);
-            });
-        }
-
-        public async Task EraseZone()
-        {
-            ZonePositionResponse response = null;
-
-            var x = await _httpClient.EraseZone(CurrentZone);
-
-            response = x;
-
-            // As with recall, a running erase returns early without calling EraseZoneSuccess.
-            if (response.IsRunning)
-                return;
-
-            HandleZonePositionResponse(response, finished =>
-            {
-                _appNav.EraseZoneSuccess(finished);
-            });
-        }
-
-        public async Task LoadServers()
-        {
-            ServersViewModel model = null;
-            model = await _httpClient.LoadServers(CurrentServer);
-        }
 
 		public async Task AddServer(int flow, string address, Zone[] zones, SensorOption option)
 		{

@@ -18,7 +18,7 @@ namespace Quadarix.Mobile.Core
         /// Runs the edit on a worker task; the returned task completes only after the request,
         /// state update and navigation message are done.
         /// </summary>
-        public async Task EditServer(int serverId, int flow, string address, List<Zone> zones, int option)
+        public async Task EditServer(int serverId, int flow, string address, Zone[] zones, SensorOption option)
         {
             await Task.Run(async () =>
             {
@@ -61,15 +61,12 @@ namespace Quadarix.Mobile.Core
         public async Task ClearErrorAndExit()
         {
             ZonePositionResponse response = null;
-            // The helper's result is ignored, so response is read even when the request did not
-            // assign it.
             await HttpHelper.ExecuteRequestAsync(async () =>
             {
                 response = await _httpClient.ClearErrorAndExit(CurrentServer, CurrentZone);
-            }, _appLayer);
+            }, _appLayer, _appLayer.GetTranslation("clearing_zone_error"));
 
-            // Zone and position reach the interface as reported by the controller.
-            _appNav.ClearErrorSuccess(response.Zone, response.CurrentCurrentPosition);
+            _appNav.ClearErrorSuccess(CurrentZone, CURRENT_POSITION);
             
         }
 
@@ -112,12 +109,9 @@ namespace Quadarix.Mobile.Core
                     // The zone number shown is one-based, CurrentZone 0 becomes 1.
                     var show = new ManualViewModel
                     {
-                        Serial = CurrentServer,
-                        Zone = CurrentZone + 1,
-                        Base = _httpClient.GetBaseAddress()
+                        ServerId = CurrentServer,
+                        Zone = CurrentZone + 1
                     };
-                    // Zone items come from the cached list, not from the response just fetched.
-                    show.MergeItems(_cachedZones);
 
                     _appNav.LoadManual(show);
 

@@ -146,7 +146,7 @@ namespace Quadarix.Mobile.Core
             // error.
             HttpHelper.UnknownTokenResponseAction = () =>
                 {
-                    ShowZoneError(ZonePositionStatus.UnableToStart);
+                    ShowZoneError(ZonePositionStatus.ServerError);
                 };
         }
 
@@ -186,7 +186,7 @@ namespace Quadarix.Mobile.Core
                     Logger.Debug("Loading Dashboard");
                     DashboardViewModel model = null;
 
-                    var result = await HttpHelper.ExecuteRequestAsync(async () => model = await _httpClient.GetDashboard(CurrentServer, CurrentZone), _appLayer, _appLayer.GetTranslation("loading_dashboard"), true, true,
+                    var result = await HttpHelper.ExecuteRequestAsync(async () => model = await _httpClient.LoadDashboard(!_initialized, CurrentServer, ServersAvailable?.ToArray(), CurrentZone, _appLayer.GetTranslation("loading_dashboard")), _appLayer, _appLayer.GetTranslation("loading_dashboard"), true, true,
                                                              null);
                     if (result)
                     {
@@ -208,11 +208,9 @@ namespace Quadarix.Mobile.Core
         {
             Task.Run(async () =>
                 {
-                    var response = await _httpClient.ClearError(server, zone, position);
-                    // A null response and a non-success status are treated the same way.
-                    if (response == null || response.StatusResult != StatusResult.Success)
+                    if (await HttpHelper.ExecuteRequestAsync(async () => await _httpClient.ClearZoneError(server, CurrentServer, zone, CurrentZone), _appLayer, _appLayer.GetTranslation("clearing_zone_error")))
                     {
-                        _appNav.ClearErrorFailure();
+                        _appNav.ClearErrorSuccess(zone, position);
                     }
                 });
         }
@@ -222,25 +220,6 @@ namespace Quadarix.Mobile.Core
             await HttpHelper.ExecuteRequestAsync(async () => await _httpClient.Test(), _appLayer, "TESTING", true, true, null);
         }
 
-        public void LoadManual(int zone)
-        {
-            Task.Run(async () =>
-                {
-                    Logger.Debug("GetManual");
-                    ManualViewModel model = null;
-
-                    var result = await HttpHelper.ExecuteRequestAsync(async () => model = await _httpClient.LoadManual(CurrentServer, zone), _appLayer, _appLayer.GetTranslation("manual_run"), true, true,
-                                                             () => _appNav.LoadManualFailure());
-
-                    if (result)
-                    {
-                        _appNav.LoadManual(model);
-                    }
-
-
-                });
-        }
-
         public void CheckManualStatus()
         {
             Task.Run(async () =>
@@ -248,7 +227,7 @@ namespace Quadarix.Mobile.Core
                     Logger.Debug("Checking Manual Status");
                     ManualViewModel model = null;
 
-                    var result = await HttpHelper.ExecuteRequestAsync(async () => model = await _httpClient.LoadManual(CurrentServer, CurrentZone), _appLayer, _appLayer.GetTranslation("loading_manual"), true, true,
+                    var result = await HttpHelper.ExecuteRequestAsync(async () => model = await _httpClient.CheckManualStatus(CurrentServer, CurrentZone), _appLayer, _appLayer.GetTranslation("loading_manual"), true, true,
                                                              null);
 
                     if (result)
@@ -261,80 +240,11 @@ namespace Quadarix.Mobile.Core
                 });
         }
 
-        public void SubmitManualChange(ManualViewModel model, ManualRun runMode)
-        {
-            Task.Run(async () =>
-                {
-                    Logger.Debug("Changing manual run");
-                    // A stop skips the schedule upload and is sent for the model's server and
-                    // zone.
-                    if (runMode == ManualRun.Stop)
-                    {
-                        var result = await _httpClient.UpdateManualRun(model.Server, model.Zone, runMode);
-                        if (result != null && StatusResult.Success == result.StatusResult)
-                        {
-                            // Success reports the mode the device returned, which may differ from
-                            // the requested runMode.
-                            _appNav.SubmitManualChangeSuccess(result.Mode);
-                        }
-                        else
-                        {
-                            _appNav.SubmitManualChangeFailure(ManualRun.Stop);
-                        }
-                    }
-                    else
-                    {
-                        // While nothing is running, the schedule must be saved before the run
-                        // starts. If the save fails, no run is sent. A running zone only changes
-                        // its run mode.
-                        if (model.CurrentRun == ManualRun.Stop)
-                        {
-                            var result = await _httpClient.UpdateManualSchedule(model.Server, model.Zone, model.Schedule);
-                            if (result != null && StatusResult.Success == result.StatusResult)
-                            {
-                                var runResult = await _httpClient.UpdateManualRun(model.Server, model.Zone, runMode);
-                                if (runResult != null && StatusResult.Success == runResult.StatusResult)
-                                {
-                                    _appNav.SubmitManualChangeSuccess(runResult.Mode);
-                                }
-                                else
-                                {
-                                    _appNav.SubmitManualChangeFailure(runMode);
-                                }
-                            }
-                            else
-                            {
-                                _appNav.SubmitManualChangeFailure(runMode);
-                            }
-                        }
-                        else
-                        {
-                            var result = await _httpClient.UpdateManualRun(model.Server, model.Zone, runMode);
-                            if (result != null && StatusResult.Success == result.StatusResult)
-                            {
-                                _appNav.SubmitManualChangeSuccess(result.Mode);
-                            }
-                            else
-                            {
-                                _appNav.SubmitManualChangeFailure(runMode);
-                            }
-                        }
-                    }
-
-                });
-        }
-
         public void SubmitManualScheduleNumber(int scheduleNumber)
         {
             Task.Run(async () =>
                 {
-                    var result = await _httpClient.UpdateManualSchedule(CurrentServer, CurrentZone, scheduleNumber);
-                    // Failures pass the rejected value back so the view can restore it. Success
-                    // sends no notification.
-                    if (result == null || StatusResult.Success != result.StatusResult)
-                    {
-                        _appNav.ManualScheduleNumberNoSaveFailure(scheduleNumber);
-                    }
+                    var result = await _httpClient.SetScheduleNumberManual(CurrentServer, CurrentZones, CurrentZone, scheduleNumber);
                 });
         }
 
@@ -345,10 +255,10 @@ namespace Quadarix.Mobile.Core
                 {
                     Logger.Debug("Loading Schedule");
                     ScheduleViewModel model = null;
-                    var result = await HttpHelper.ExecuteRequestAsync(async () => model = await _httpClient.GetSchedule(server, zone), _appLayer, _appLayer.GetTranslation("loading_schedule"), true, true, () => _appNav.LoadScheduleFailure(server, zone));
+                    var result = await HttpHelper.ExecuteRequestAsync(async () => model = await _httpClient.LoadSchedule(server, CurrentZones, zone), _appLayer, _appLayer.GetTranslation("loading_schedule"), true, true, null);
                     if (result)
                     {
-                        _appNav.LoadSchedule(model);
+                        _appNav.LoadSchedule(model, false);
                     }
                 });
         }
@@ -358,23 +268,7 @@ namespace Quadarix.Mobile.Core
             Task.Run(async () =>
                 {
                     Logger.Debug("ChangeScheduleNumber: " + scheduleNumber);
-                    var result = await _httpClient.UpdateScheduleNumber(CurrentServer, CurrentZone, scheduleNumber);
-                    if (result == null || StatusResult.Success != result.StatusResult)
-                    {
-                        _appNav.ScheduleNumberNoSaveFailure(scheduleNumber);
-                    }
-                });
-        }
-
-        public void SetRevolutions(int zone, int revs)
-        {
-            Task.Run(async () =>
-                {
-                    var result = await _httpClient.UpdateRevolutions(CurrentServer, zone, revs);
-                    if (result == null || StatusResult.Success != result.StatusResult)
-                    {
-                        _appNav.SetRevolutionsFailure(zone, revs);
-                    }
+                    var result = await _httpClient.SetScheduleNumber(CurrentServer, CurrentZones, CurrentZone, scheduleNumber);
                 });
         }
 
@@ -382,89 +276,8 @@ namespace Quadarix.Mobile.Core
         {
             Task.Run(async () =>
             {
-                var result = await _httpClient.UpdateDuration(CurrentServer, zone, mins);
-                if (result == null || StatusResult.Success != result.StatusResult)
-                {
-                    _appNav.SetDurationFailure(zone, mins);
-                }
+                var result = await _httpClient.SetDuration(CurrentServer, zone, mins, CurrentZone);
             });
-        }
-
-        public void SetCurrentSchedule(ScheduleItem item, bool enabled)
-        {
-            Task.Run(async () =>
-                {
-                    Logger.Debug("Setting Current Schedule");
-                    var result = await _httpClient.UpdateSchedule(CurrentServer, CurrentZone, item, enabled);
-                    if (result == null || StatusResult.Success != result.StatusResult)
-                    {
-                        _appNav.SaveScheduleFailure(item, enabled);
-                    }
-                });
-        }
-
-        public void SubmitSensorChange(int zone, SensorOption option)
-        {
-            Task.Run(async () =>
-                {
-                    Logger.Debug("Setting Sensor Option");
-                    var result = await _httpClient.UpdateSensorOption(CurrentServer, zone, option);
-                    if (result == null || StatusResult.Success != result.StatusResult)
-                    {
-                        _appNav.SubmitSensorChangeFailure(zone, option);
-                    }
-                });
-        }
-
-        public void LoadZone(int zoneId)
-        {
-            Task.Run(async () =>
-                {
-                    Logger.Debug("Loading Zone: " + zoneId);
-                    ZoneStatusResponse response = null;
-
-                    var result = await HttpHelper.ExecuteRequestAsync(async () => response = await _httpClient.GetZoneStatus(CurrentServer, zoneId), _appLayer, _appLayer.GetTranslation("loading_data"), true, true, () => _appNav.LoadZoneFailure(zoneId));
-
-                    if (!result)
-                    {
-                        return;
-                    }
-
-                    Logger.Debug("Firmware version is: " + response.FirmwareVersion);
-                    // Only firmware whose version starts with "fw_v" can open a zone. A "fw_2"
-                    // prefix gets an incompatibility notice, and any other value gets a not-found
-                    // notice. Both cases also report a load failure for the zone.
-                    if (response.FirmwareVersion.StartsWith("fw_v"))
-                    {
-                        int server, zone;
-                        ZonePositionResponse calibrationStatus = null;
-                        // A pending calibration is checked before the points are loaded. It
-                        // supplies its own server and zone through the out parameters, and these
-                        // replace CurrentServer and zoneId for the prompt.
-                        if ((calibrationStatus = _httpClient.GetContinueCalbirationPositioningStatus(out server, out zone)) != null)
-                        {
-                            Logger.Debug("There is a unfinished calibration, prompting user if they want to finish");
-                            ShowProgrammingPrompt(server, zone, calibrationStatus);
-                        }
-                        else
-                        {
-                            ZoneViewModel model = await LoadZonePoints(CurrentServer, zoneId);
-
-                            _appNav.LoadZone(model);
-                        }
-                    }
-                    else if (response.FirmwareVersion.StartsWith("fw_2"))
-                    {
-                        _appNav.LoadZoneFailure(zoneId);
-                        _internalNotification.AddNotification(new Notification("QuadaRix", _appLayer.GetTranslation("firmware_version_not_compatible")), NotificationType.Error);
-                    }
-                    else
-                    {
-                        _appNav.LoadZoneFailure(zoneId);
-                        _internalNotification.AddNotification(new Notification("QuadaRix", _appLayer.GetTranslation("firmware_version_not_found")), NotificationType.Error);
-                    }
-
-                });
         }
 
         private void ShowProgrammingPrompt(int server, int zone, ZonePositionResponse calibrationStatus)
@@ -479,7 +292,7 @@ namespace Quadarix.Mobile.Core
                                          async () =>
                                              {
                                                  Logger.Debug("Yes, start programming");
-                                                 ZoneViewModel model = await LoadZonePoints(server, zone);
+                                                 ZoneViewModel model = await LoadZonePositions(server, zone);
                                                  _appNav.LoadZone(model);
                                              },
                                          () =>
@@ -493,7 +306,7 @@ namespace Quadarix.Mobile.Core
 
             Logger.Debug("User wants to calibrate now");
             ZonePositionResponse response = null;
-            if (await HttpHelper.ExecuteRequestAsync(async () => response = await _httpClient.InitializeCalibrate(server, zone), _appLayer, _appLayer.GetTranslation("calibrating"), false, false,
+            if (await HttpHelper.ExecuteRequestAsync(async () => response = await _httpClient.GetZoneStatus(), _appLayer, _appLayer.GetTranslation("calibrating"), false, false,
                                                      null))
 
             {
@@ -506,7 +319,7 @@ namespace Quadarix.Mobile.Core
 
                 // The second step reuses response, so the programming prompt gets the calibrate
                 // result, not the initialize result.
-                if (await HttpHelper.ExecuteRequestAsync(async () => response = await _httpClient.Calibrate(server, zone), _appLayer, _appLayer.GetTranslation("calibrating"), true, false, null))
+                if (await HttpHelper.ExecuteRequestAsync(async () => response = await _httpClient.CalibrateZone(zone), _appLayer, _appLayer.GetTranslation("calibrating"), true, false, null))
                 {
                     Logger.Debug("Done calibrating success. About to get points");
                     if (!ShowZoneErrorIfPresent(response))
@@ -515,65 +328,6 @@ namespace Quadarix.Mobile.Core
                     }
                 }
             }
-        }
-
-        private async Task<ZoneViewModel> LoadZonePoints(int serverId, int zone)
-        {
-            ZoneViewModel returnModel = null;
-
-            ZonePositionResponse status = null;
-            if (!await HttpHelper.ExecuteRequestAsync(async () => status = await _httpClient.GetZonePoints(serverId, zone), _appLayer, _appLayer.GetTranslation("loading_zone"), true, true,
-                                                     null))
-
-            {
-                return null;
-            }
-            HandleZonePositionResponse(status, null);
-
-            // The model is built from status even when HandleZonePositionResponse reported an
-            // error or a delay. Callers always receive a model once the points request itself
-            // succeeds.
-            await HttpHelper.ExecuteRequestAsync(async () => returnModel = new ZoneViewModel(status.Server.ServerId, status.Server.Zone, status.MinimumVerticalAngle, status.MaximumVerticalAngle, status.ProgrammingPoints)
-            {
-                SensorOption = status.Sensor,
-                TotalInches = status.TotalInches,
-                QuarterRotations = status.QuarterRotations,
-                CurrentPosition = status.CurrentDegree,
-                FlowRate = status.FlowRate
-
-            }, _appLayer, _appLayer.GetTranslation("loading_zone"), status.Delay <= 0, true, null);
-
-            return returnModel;
-        }
-
-        public void LoadCalibrate(int zoneId)
-        {
-            Task.Run(async () =>
-            {
-                Logger.Debug("Loading Calibrate");
-                ZoneStatusResponse response = null;
-                var result = await HttpHelper.ExecuteRequestAsync(async () => response = await _httpClient.GetZoneStatus(CurrentServer, zoneId), _appLayer, _appLayer.GetTranslation("loading_zone"), true, true,
-                                                         () => _appNav.LoadZoneFailure(zoneId));
-                if (result)
-                {
-                    // Calibration is only offered for a zone with no programming points yet.
-                    if (response.ProgrammingPoints == ProgrammingPoints.None)
-                    {
-                        _appNav.LoadCalibrate(new CalibrateViewModel(CurrentServer, zoneId));
-                    }
-                    else
-                    {
-                        _appNav.NotifyUserBadCalibrateNavigation();
-                    }
-                }
-                else
-                {
-                    // When the status request fails, calibration opens anyway. Only a successful
-                    // status that already has programming points blocks navigation.
-                    _appNav.LoadCalibrate(new CalibrateViewModel(CurrentServer, zoneId));
-                }
-            });
-
         }
 
         public void StartPositioning(int zone)
@@ -605,7 +359,7 @@ namespace Quadarix.Mobile.Core
                 {
                     Logger.Debug("About to check positioning");
                     ZonePositionResponse response = null;
-                    if (await HttpHelper.ExecuteRequestAsync(async () => response = await _httpClient.CheckPositioning(), _appLayer, null, false, true, null))
+                    if (await HttpHelper.ExecuteRequestAsync(async () => response = await _httpClient.GetZoneStatus(), _appLayer, null, false, true, null))
                     {
                         // The error dialog is shown, but navigation still receives the response
                         // even when it carries an error.
@@ -631,7 +385,7 @@ namespace Quadarix.Mobile.Core
                 {
                     Logger.Debug("Stop positioning");
                     ZonePositionResponse response = null;
-                    if (await HttpHelper.ExecuteRequestAsync(async () => response = await _httpClient.StopPositioning(), _appLayer, null, false, true, null))
+                    if (await HttpHelper.ExecuteRequestAsync(async () => response = await _httpClient.StopPositioning(CurrentZone), _appLayer, null, false, true, null))
                     {
                         HandleZonePositionResponse(response, (finished) =>
                             {
@@ -658,7 +412,7 @@ namespace Quadarix.Mobile.Core
                 {
                     if (!await HttpHelper.ExecuteRequestAsync(async () => await _httpClient.SetPointDistance(pointId, inches), _appLayer, null, false, true, null))
                     {
-                        _appNav.SetPointDistanceFailure(pointId);
+                        _zoneManager.Clear();
                     }
                 });
 
@@ -687,69 +441,12 @@ namespace Quadarix.Mobile.Core
                 {
                     Logger.Debug("Saving");
                     ZonePositionResponse response = null;
-                    if (await HttpHelper.ExecuteRequestAsync(async () => response = await _httpClient.Save(), _appLayer, _appLayer.GetTranslation("saving"), true, true, null))
+                    if (await HttpHelper.ExecuteRequestAsync(async () => response = await _httpClient.Save(CurrentZone), _appLayer, _appLayer.GetTranslation("saving"), true, true, null))
                     {
                         HandleZonePositionResponse(response, (finished) =>
                         {
                             _appNav.AddUpdatePointSuccess(finished);
                         });
-                    }
-                });
-        }
-
-        public void ExitProgramming(int zone, bool notify = true)
-        {
-            Task.Run(async () =>
-                {
-                    Logger.Debug("Exiting Programming");
-                    var result = await _httpClient.ExitProgramming(CurrentServer, zone);
-                    //NOTE: You are allowed to exit programming, but leave a running zone because you can come back later and program
-                    if (result == null)
-                    {
-                        if (notify)
-                        {
-                            // A zero-length wait is used so the failure navigation runs through
-                            // the wait-dialog callback.
-                            _appLayer.ShowWaitProgress(0, () => _appNav.ExitProgrammingFailure());
-                        }
-                    }
-                    else
-                    {
-                        _appNav.ExitProgrammingSuccess();
-                    }
-                });
-        }
-
-        public void GoToPosition(int currentPosition, int angle)
-        {
-            Task.Run(async () =>
-                {
-                    Logger.Debug("Going To Position: " + angle);
-                    var response = await _httpClient.GoToPosition(currentPosition, angle);
-                    if (response == null || response.StatusResult != StatusResult.Success)
-                    {
-                        _appNav.GoToPositionFailure();
-                    }
-                });
-        }
-
-        public void DeletePosition(ZonePoint point)
-        {
-            Task.Run(async () =>
-                {
-                    Logger.Debug("Deleting Position: " + point.Id);
-                    var serverInformation = await _httpClient.GetServerInformation();
-                    // The server id is taken from a fresh server-information call, not from
-                    // CurrentServer. If that call fails, the delete is skipped and reported as a
-                    // failure.
-                    var result = serverInformation == null ? null : await _httpClient.DeletePosition(serverInformation.Server.ServerId, point.Id);
-                    if (result == null)
-                    {
-                        _appNav.DeletePositionFailure(point);
-                    }
-                    else
-                    {
-                        _appNav.DeletePositionSuccess();
                     }
                 });
         }
@@ -762,7 +459,7 @@ namespace Quadarix.Mobile.Core
                 {
                     Logger.Debug("Recalling zone");
                     ZonePositionResponse response = null;
-                if (await HttpHelper.ExecuteRequestAsync(async () => response = await _httpClient.Recall(), _appLayer, _appLayer.GetTranslation("recalling"), true, true, null))
+                if (await HttpHelper.ExecuteRequestAsync(async () => response = await _httpClient.RecallZone(CurrentZone), _appLayer, _appLayer.GetTranslation("recalling"), true, true, null))
                     {
                         // Recall and erase cap the wait dialog at 6 units.
                         HandleZonePositionResponse(response, (finished) =>
@@ -779,7 +476,7 @@ namespace Quadarix.Mobile.Core
                 {
                     Logger.Debug("Erasing zone");
                     ZonePositionResponse response = null;
-                    if (await HttpHelper.ExecuteRequestAsync(async () => response = await _httpClient.Erase(), _appLayer, _appLayer.GetTranslation("erasing"), true, true, null))
+                    if (await HttpHelper.ExecuteRequestAsync(async () => response = await _httpClient.EraseZone(CurrentZone), _appLayer, _appLayer.GetTranslation("erasing"), true, true, null))
                     {
                         HandleZonePositionResponse(response, (finished) =>
                         {
@@ -799,64 +496,13 @@ namespace Quadarix.Mobile.Core
             Task.Run(async () =>
                 {
                     Logger.Debug("Loading Servers");
-                    ServerInformationResponse model = null;
-                    if (await HttpHelper.ExecuteRequestAsync(async () => model = await _httpClient.GetServerInformation(), _appLayer, _appLayer.GetTranslation("loading_servers"), true, true, null))
+                    ServersViewModel model = null;
+                    if (await HttpHelper.ExecuteRequestAsync(async () => model = await _httpClient.LoadServers(CurrentServer), _appLayer, _appLayer.GetTranslation("loading_servers"), true, true, null))
                     {
                         _appNav.LoadServers(model);
                         // The list is replaced by the real server ids after navigation has already
                         // received the model.
                         ServersAvailable = model.Servers.Select(x => x.ServerId).ToList();
-                    }
-                });
-        }
-
-        public void AddServer(int flow, string address, Zone[] zones, SensorOption option)
-        {
-            Task.Run(async () =>
-                {
-                    var result = await _httpClient.AddServer(flow, address, zones, option);
-                    // Only a null result counts as failure. The status inside the result is not
-                    // checked.
-                    if (result != null)
-                    {
-                        _appNav.AddServerSuccess();
-                    }
-                    else
-                    {
-                        _appNav.AddServerFailure();
-                    }
-                });
-        }
-
-        public void DeleteServer(int server)
-        {
-            Task.Run(async () =>
-                {
-                    var result = await _httpClient.DeleteServer(server);
-                    if (result != null)
-                    {
-                        _appNav.DeleteServerSuccess();
-                    }
-                    else
-                    {
-                        _appNav.DeleteServerFailure();
-                    }
-                });
-        }
-
-        public void EditServer(int serverId, int flow, string address, Zone[] zones, SensorOption option)
-        {
-            Task.Run(async () =>
-                {
-                    Logger.Debug("Editing Servers");
-                    var response = await _httpClient.EditServer(serverId, flow, address, zones, option);
-                    if (response == null)
-                    {
-                        _appNav.EditServerFailure(serverId, flow, address, zones, option);
-                    }
-                    else
-                    {
-                        _appNav.EditServerSuccess();
                     }
                 });
         }
@@ -928,7 +574,7 @@ namespace Quadarix.Mobile.Core
                 Task.Run(async () =>
                     {
                         SprinklerHealthResponse response = null;
-                        if (await HttpHelper.ExecuteRequestAsync(async () => response = await _httpClient.GetSprinklerHealthStatus(), _appLayer, _appLayer.GetTranslation("loading"), true, true, null))
+                        if (await HttpHelper.ExecuteRequestAsync(async () => response = await _httpClient.GetSprinklerHealth(CurrentZone), _appLayer, _appLayer.GetTranslation("loading"), true, true, null))
                         {
                             _appLayer.DismissProgressDialog();
                             var errorMessage = _errorMessageManager.GetErrorMessageFromSprinklerHealth(response.Error);
@@ -943,7 +589,7 @@ namespace Quadarix.Mobile.Core
                 var errorMessage = _errorMessageManager.GetErrorMessageFromZonePosition(status);
                 // Clear-and-exit is offered only for out-of-flow errors here. It is always offered
                 // for sprinkler health errors.
-                ShowErrorDialog(errorMessage.Title, errorMessage.Message, (status == ZonePositionStatus.OutOfFlow));
+                ShowErrorDialog(errorMessage.Title, errorMessage.Message, (status == ZonePositionStatus.FlowError));
             }
 
             _appLayer.ShortVibrate();
@@ -965,7 +611,7 @@ namespace Quadarix.Mobile.Core
                                               Task.Run(async () =>
                                               {
                                                   ZonePositionResponse response = null;
-                                                  if (await HttpHelper.ExecuteRequestAsync(async () => response = await _httpClient.Erase(), _appLayer,
+                                                  if (await HttpHelper.ExecuteRequestAsync(async () => response = await _httpClient.EraseZone(CurrentZone), _appLayer,
                                                                                            _appLayer.GetTranslation("loading"), true, true, null))
                                                   {
                                                       _appNav.ExitProgrammingSuccess();

@@ -52,11 +52,11 @@ namespace Quadarix.Mobile.Core
                 return GetErrorMessage(ErrorType.NoServerError);
             }
             // A broken zone position is shown as a calibration fault, not a hardware one.
-            if (status == ViewModels.ZonePositionStatus.Broken)
+            if (status == ViewModels.ZonePositionStatus.CalibrationError)
             {
                 return GetErrorMessage(ErrorType.CalibrationError);
             }
-            if (status == ViewModels.ZonePositionStatus.WaterError)
+            if (status == ViewModels.ZonePositionStatus.FlowError)
             {
                 return GetErrorMessage(ErrorType.FlowError);
             }
@@ -64,7 +64,7 @@ namespace Quadarix.Mobile.Core
             {
                 return GetErrorMessage(ErrorType.NoSprinkler);
             }
-            if (status == ViewModels.ZonePositionStatus.NotConnected)
+            if (status == ViewModels.ZonePositionStatus.NoController)
             {
                 return GetErrorMessage(ErrorType.NoController);
             }
@@ -89,12 +89,12 @@ namespace Quadarix.Mobile.Core
             {
                 return GetErrorMessage(ErrorType.ValveError);
             }
-            if (error == ViewModels.SprinklerHealthError.Motor)
+            if (error == ViewModels.SprinklerHealthError.Rotor)
             {
                 return GetErrorMessage(ErrorType.RotorError);
             }
             // A missing last entry is reported as a memory fault.
-            if (error == ViewModels.SprinklerHealthError.MissingLast)
+            if (error == ViewModels.SprinklerHealthError.Memory)
             {
                 return GetErrorMessage(ErrorType.MemoryError);
             }

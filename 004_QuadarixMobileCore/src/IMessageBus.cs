@@ -5,6 +5,6 @@ namespace Quadarix.Mobile.Core
     /// </summary>
     public interface IMessageBus
     {
-        void Post(string id, object sender, object[] model);
+        void Post(string id, object sender, params object[] model);
     }
 }
