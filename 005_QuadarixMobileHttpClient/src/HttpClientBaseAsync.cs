@@ -21,7 +21,8 @@ namespace Quadarix.Mobile.HttpClient
             // Throws UriFormatException when host is not an absolute URI; relative request paths
             // resolve against it.
             _httpClient.BaseAddress = new Uri(host);
+            _baseAddress = _httpClient.BaseAddress.ToString();
         }
-        protected string _baseAddress { get; private set; }
+        protected string _baseAddress { get; set; }
     }
 }

@@ -42,7 +42,7 @@ namespace Quadarix.Mobile.HttpClient {
         /// URLs from it.
         /// </summary>
         public void SetHostAddress(string host) {
-            _httpClient.BaseAddress = new global::System.Uri(host);
+            _baseAddress = new global::System.Uri(host).ToString();
         }
 
         public SprinklerHealthResponse GetFirmwareInformation() {
@@ -775,7 +775,7 @@ namespace Quadarix.Mobile.HttpClient {
 
             // Every post goes to the same path; which command runs is determined by the body
             // token.
-            string url = _httpClient.BaseAddress + "/No_content";
+            string url = _baseAddress + "/No_content";
             Log("Attempting to send POST to: " + url + "  with content: " + requestDataString);
             HttpResponseMessage response = await _httpClient.PostAsync(url, postContent);
             var responseString = await response.Content.ReadAsStringAsync();
@@ -797,7 +797,7 @@ namespace Quadarix.Mobile.HttpClient {
         private async Task<T> Get<T>() where T : IGetResponse, new() {
             var requestData = new T();
 
-            string url = _httpClient.BaseAddress + requestData.GetToken();
+            string url = _baseAddress + requestData.GetToken();
             Log("Attempting to send GET to: " + url);
 
             var responseData = await _httpClient.GetStringAsync(url);
