@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Threading.Tasks;
+using Quadarix.Mobile.Core;
 using Quadarix.Mobile.HttpClient;
 using Quadarix.Mobile.ViewModels;
 using Xunit;
@@ -11,6 +12,31 @@ namespace Quadarix.Tests.Core
     {
         readonly FakeAppLayer _layer = new FakeAppLayer();
         readonly FakeBus _bus = new FakeBus();
+
+        [Fact]
+        public void DashboardLoadFromTheControllerPostsItAndSetsTheState()
+        {
+            var device = new Quadarix.Stubs.Controller.SprinklerController();
+            device.Start("127.0.0.21", 8087);
+            try
+            {
+                var logic = new ApplicationLogic(_layer, _bus, null, null, new FakeQueue());
+                logic.SetHttpBaseAddress("127.0.0.21:8087", "quadarix-home", true);
+                logic.LoadDashboard();
+                Core.Until(() => _bus.Posts.Length == 1, 3000);
+                Assert.Equal("100", _bus.Posts[0].Id);
+                var model = (DashboardViewModel)_bus.Posts[0].Data[0];
+                Assert.Equal(3, model.ServerCount);
+                Assert.Contains(model.SprinklerEvents, e => e.Server == 1 && e.Error == SprinklerHealthError.Rotor);
+                Assert.True(logic.IsInitialized());
+                Assert.Equal(new[] { 0, 1, 2 }, logic.ServersAvailable);
+                Assert.Equal(Zone.Valve, logic.CurrentZones[2]);
+            }
+            finally
+            {
+                device.Stop();
+            }
+        }
 
         [Fact]
         public void ZonePositionErrorShowsItsMessageAndPostsNothing()

@@ -89,9 +89,9 @@ namespace Quadarix.Tests.Core
         }
 
         /// <summary>Waits for work the code under test starts in the background.</summary>
-        public static void Until(Func<bool> condition)
+        public static void Until(Func<bool> condition, int tries = 500)
         {
-            for (int i = 0; i < 500 && !condition(); i++)
+            for (int i = 0; i < tries && !condition(); i++)
                 Thread.Sleep(10);
             Assert.True(condition());
         }
