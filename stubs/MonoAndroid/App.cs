@@ -28,9 +28,7 @@ namespace Android.App
     }
 
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ApplicationAttribute : Attribute
-    {
-    }
+    public sealed class ApplicationAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ActivityAttribute : Attribute
@@ -44,19 +42,13 @@ namespace Android.App
 
     public class Application : Context
     {
-        public Application()
-        {
-        }
+        public Application() { }
 
-        public Application(IntPtr javaReference, JniHandleOwnership transfer)
-        {
-        }
+        public Application(IntPtr javaReference, JniHandleOwnership transfer) { }
 
         public static Context Context => Device.App;
 
-        public virtual void OnCreate()
-        {
-        }
+        public virtual void OnCreate() { }
     }
 
     public class Activity : Context
@@ -82,29 +74,17 @@ namespace Android.App
 
         internal virtual string Title => GetType().GetCustomAttribute<ActivityAttribute>()?.Label ?? GetType().Name;
 
-        protected virtual void OnCreate(Bundle savedInstanceState)
-        {
-        }
+        protected virtual void OnCreate(Bundle savedInstanceState) { }
 
-        protected virtual void OnPostCreate(Bundle savedInstanceState)
-        {
-        }
+        protected virtual void OnPostCreate(Bundle savedInstanceState) { }
 
-        public virtual void OnPostCreate(Bundle savedInstanceState, PersistableBundle persistentState)
-        {
-        }
+        public virtual void OnPostCreate(Bundle savedInstanceState, PersistableBundle persistentState) { }
 
-        protected virtual void OnResume()
-        {
-        }
+        protected virtual void OnResume() { }
 
-        protected virtual void OnPause()
-        {
-        }
+        protected virtual void OnPause() { }
 
-        protected virtual void OnDestroy()
-        {
-        }
+        protected virtual void OnDestroy() { }
 
         public virtual void OnBackPressed() => Finish();
 
@@ -163,13 +143,9 @@ namespace Android.App
                 FragmentsItemSelected(item);
         }
 
-        internal virtual void CreateFragmentMenus(IMenu menu)
-        {
-        }
+        internal virtual void CreateFragmentMenus(IMenu menu) { }
 
-        internal virtual void FragmentsItemSelected(IMenuItem item)
-        {
-        }
+        internal virtual void FragmentsItemSelected(IMenuItem item) { }
 
         internal void Create()
         {
@@ -223,9 +199,7 @@ namespace Android.App
 
         public bool IsShowing { get; private set; }
 
-        protected virtual void OnCreate(Bundle savedInstanceState)
-        {
-        }
+        protected virtual void OnCreate(Bundle savedInstanceState) { }
 
         public void SetContentView(int layoutResID)
         {
@@ -239,9 +213,7 @@ namespace Android.App
 
         public void SetCancelable(bool flag) => Cancelable = flag;
 
-        public void SetCanceledOnTouchOutside(bool cancel)
-        {
-        }
+        public void SetCanceledOnTouchOutside(bool cancel) { }
 
         public View FindViewById(int id) => Content.FindViewById(id);
 
@@ -283,9 +255,7 @@ namespace Android.App
         internal EventHandler<DialogMultiChoiceClickEventArgs> CheckClick;
         internal Dictionary<int, (string Text, EventHandler<DialogClickEventArgs> Click)> Buttons = new Dictionary<int, (string, EventHandler<DialogClickEventArgs>)>();
 
-        protected AlertDialog(Context context) : base(context)
-        {
-        }
+        protected AlertDialog(Context context) : base(context) { }
 
         public void SetMessage(string message)
         {
@@ -317,9 +287,7 @@ namespace Android.App
     {
         int _progress;
 
-        public ProgressDialog(Context context) : base(context)
-        {
-        }
+        public ProgressDialog(Context context) : base(context) { }
 
         public bool Indeterminate { get; set; } = true;
 
@@ -336,17 +304,11 @@ namespace Android.App
             }
         }
 
-        public void SetProgressStyle(ProgressDialogStyle style)
-        {
-        }
+        public void SetProgressStyle(ProgressDialogStyle style) { }
 
-        public void SetProgressNumberFormat(string format)
-        {
-        }
+        public void SetProgressNumberFormat(string format) { }
 
-        public void SetProgressPercentFormat(Java.Text.NumberFormat format)
-        {
-        }
+        public void SetProgressPercentFormat(Java.Text.NumberFormat format) { }
     }
 
     /// <summary>

@@ -145,13 +145,9 @@ namespace Android.Content
     }
 
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class BroadcastReceiverAttribute : Attribute
-    {
-    }
+    public sealed class BroadcastReceiverAttribute : Attribute { }
 
-    public class ActivityNotFoundException : Exception
-    {
-    }
+    public class ActivityNotFoundException : Exception { }
 
     public enum FileCreationMode
     {

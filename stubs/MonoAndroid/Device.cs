@@ -229,7 +229,8 @@ namespace MonoAndroid
             var wasTop = activity == Activities.Last();
             activity.Destroy();
             Activities.Remove(activity);
-            Dialogs.RemoveAll(d => d.Context == activity);
+            foreach (var dialog in Dialogs.Where(d => d.Context == activity).ToList())
+                dialog.Dismiss();
             lock (Receivers)
                 Receivers.RemoveAll(r => r.Context == activity);
             Print("activity finished: " + activity.GetType().Name);

@@ -39,9 +39,7 @@ namespace Android.Runtime
 {
     public static class ResourceIdManager
     {
-        public static void UpdateIdValues()
-        {
-        }
+        public static void UpdateIdValues() { }
     }
 }
 
@@ -97,9 +95,7 @@ namespace Android.Views
 
     public class MenuInflater : Java.Lang.Object
     {
-        internal MenuInflater()
-        {
-        }
+        internal MenuInflater() { }
 
         public void Inflate(int menuRes, IMenu menu)
         {
@@ -192,7 +188,11 @@ namespace MonoAndroid
         internal static string Name(string kind, int id)
         {
             lock (_packs)
+            {
+                if (!_byId.ContainsKey((kind, id)))
+                    Scan();
                 return _byId.TryGetValue((kind, id), out var found) ? found.Item2 : null;
+            }
         }
 
         /// <summary>
@@ -310,8 +310,6 @@ namespace MonoAndroid
             }
         }
 
-        class AttributeSet : Java.Lang.Object, IAttributeSet
-        {
-        }
+        class AttributeSet : Java.Lang.Object, IAttributeSet { }
     }
 }

@@ -12,22 +12,16 @@ namespace Java.Lang
     {
         object _value;
 
-        public Object()
-        {
-        }
+        public Object() { }
 
-        public Object(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
-        {
-        }
+        public Object(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) { }
 
         public void Dispose()
         {
             Dispose(true);
         }
 
-        protected virtual void Dispose(bool disposing)
-        {
-        }
+        protected virtual void Dispose(bool disposing) { }
 
         public static implicit operator Object(string value) => value == null ? null : new Object { _value = value };
 
@@ -86,32 +80,24 @@ namespace Java.Net
 
 namespace Java.Text
 {
-    public abstract class NumberFormat : Java.Lang.Object
-    {
-    }
+    public abstract class NumberFormat : Java.Lang.Object { }
 }
 
 namespace Java.Util.Concurrent.Atomic
 {
     /// <summary>Only named by a using directive.</summary>
-    public class AtomicBoolean : Java.Lang.Object
-    {
-    }
+    public class AtomicBoolean : Java.Lang.Object { }
 }
 
 namespace Android.Preferences
 {
     /// <summary>Only named by a using directive.</summary>
-    public static class PreferenceManager
-    {
-    }
+    public static class PreferenceManager { }
 }
 
 namespace Android.Views.Animations
 {
-    public class Animation : Java.Lang.Object
-    {
-    }
+    public class Animation : Java.Lang.Object { }
 }
 
 namespace Android.Runtime
@@ -126,9 +112,7 @@ namespace Android.Runtime
 
 namespace Android.Util
 {
-    public interface IAttributeSet
-    {
-    }
+    public interface IAttributeSet { }
 
     public enum ComplexUnitType
     {
@@ -156,9 +140,7 @@ namespace Android.Text
 
 namespace Android.OS
 {
-    public interface IParcelable
-    {
-    }
+    public interface IParcelable { }
 
     public class Bundle : Java.Lang.Object
     {
@@ -169,9 +151,7 @@ namespace Android.OS
         public int GetInt(string key, int defaultValue) => _ints.TryGetValue(key, out var value) ? value : defaultValue;
     }
 
-    public class PersistableBundle : Java.Lang.Object
-    {
-    }
+    public class PersistableBundle : Java.Lang.Object { }
 
     public static class Environment
     {
@@ -187,13 +167,9 @@ namespace Android.OS
     {
         public class WakeLock : Java.Lang.Object
         {
-            public void Acquire()
-            {
-            }
+            public void Acquire() { }
 
-            public void Release()
-            {
-            }
+            public void Release() { }
         }
 
         public WakeLock NewWakeLock(WakeLockFlags levelAndFlags, string tag) => new WakeLock();
@@ -252,9 +228,7 @@ namespace Android.Graphics
         public float StrokeWidth { get; set; }
         public float TextSize { get; set; }
 
-        public void SetStyle(Style style)
-        {
-        }
+        public void SetStyle(Style style) { }
 
         public void GetTextBounds(string text, int start, int end, Rect bounds) => bounds.Right = (int)((end - start) * TextSize / 2);
     }
@@ -264,13 +238,9 @@ namespace Android.Graphics
     {
         internal readonly List<string> Texts = new List<string>();
 
-        public void DrawLine(float startX, float startY, float stopX, float stopY, Paint paint)
-        {
-        }
+        public void DrawLine(float startX, float startY, float stopX, float stopY, Paint paint) { }
 
-        public void DrawRect(float left, float top, float right, float bottom, Paint paint)
-        {
-        }
+        public void DrawRect(float left, float top, float right, float bottom, Paint paint) { }
 
         public void DrawText(string text, float x, float y, Paint paint) => Texts.Add(text);
     }
@@ -278,7 +248,5 @@ namespace Android.Graphics
 
 namespace Android.Graphics.Drawables
 {
-    public class Drawable : Java.Lang.Object
-    {
-    }
+    public class Drawable : Java.Lang.Object { }
 }

@@ -47,43 +47,25 @@ namespace Android.Support.V4.App
 
         public void StartActivity(Intent intent) => Activity.StartActivity(intent);
 
-        public virtual void OnAttach(Android.App.Activity activity)
-        {
-        }
+        public virtual void OnAttach(Android.App.Activity activity) { }
 
-        public virtual void OnCreate(Bundle savedInstanceState)
-        {
-        }
+        public virtual void OnCreate(Bundle savedInstanceState) { }
 
         public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
 
-        public virtual void OnActivityCreated(Bundle savedInstanceState)
-        {
-        }
+        public virtual void OnActivityCreated(Bundle savedInstanceState) { }
 
-        public virtual void OnResume()
-        {
-        }
+        public virtual void OnResume() { }
 
-        public virtual void OnPause()
-        {
-        }
+        public virtual void OnPause() { }
 
-        public virtual void OnDestroyView()
-        {
-        }
+        public virtual void OnDestroyView() { }
 
-        public virtual void OnDestroy()
-        {
-        }
+        public virtual void OnDestroy() { }
 
-        public virtual void OnDetach()
-        {
-        }
+        public virtual void OnDetach() { }
 
-        public virtual void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater)
-        {
-        }
+        public virtual void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater) { }
 
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
 
@@ -156,9 +138,7 @@ namespace Android.Support.V4.App
 
         public void SetEmptyText(string text) => _empty.Text = text;
 
-        public virtual void OnListItemClick(ListView l, View v, int position, long id)
-        {
-        }
+        public virtual void OnListItemClick(ListView l, View v, int position, long id) { }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
@@ -439,15 +419,11 @@ namespace Android.Support.V4.Widget
     /// <summary>The first child is the content; the others are drawers, shown while open.</summary>
     public class DrawerLayout : ViewGroup
     {
-        public interface IDrawerListener
-        {
-        }
+        public interface IDrawerListener { }
 
         readonly HashSet<View> _open = new HashSet<View>();
 
-        public DrawerLayout(Context context) : base(context)
-        {
-        }
+        public DrawerLayout(Context context) : base(context) { }
 
         public void OpenDrawer(View drawerView) => _open.Add(drawerView);
 
@@ -455,13 +431,9 @@ namespace Android.Support.V4.Widget
 
         public bool IsDrawerOpen(View drawer) => _open.Contains(drawer);
 
-        public void SetDrawerShadow(int shadowDrawable, int gravity)
-        {
-        }
+        public void SetDrawerShadow(int shadowDrawable, int gravity) { }
 
-        public void SetDrawerListener(IDrawerListener listener)
-        {
-        }
+        public void SetDrawerListener(IDrawerListener listener) { }
 
         internal bool CloseAll()
         {
@@ -478,13 +450,9 @@ namespace Android.Support.V7.Widget
 {
     public class Toolbar : ViewGroup
     {
-        public Toolbar(Context context) : base(context)
-        {
-        }
+        public Toolbar(Context context) : base(context) { }
 
-        public void SetTitleTextColor(int color)
-        {
-        }
+        public void SetTitleTextColor(int color) { }
     }
 }
 
@@ -507,37 +475,25 @@ namespace Android.Support.V7.App
 
         public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) => HomeAsUp = showHomeAsUp;
 
-        public void SetDisplayShowHomeEnabled(bool showHome)
-        {
-        }
+        public void SetDisplayShowHomeEnabled(bool showHome) { }
 
-        public void SetDisplayShowTitleEnabled(bool showTitle)
-        {
-        }
+        public void SetDisplayShowTitleEnabled(bool showTitle) { }
 
-        public void SetHomeButtonEnabled(bool enabled)
-        {
-        }
+        public void SetHomeButtonEnabled(bool enabled) { }
     }
 
     public class ActionBarDrawerToggle : Java.Lang.Object, DrawerLayout.IDrawerListener
     {
-        public ActionBarDrawerToggle(Android.App.Activity activity, DrawerLayout drawerLayout, Toolbar toolbar, int openDrawerContentDescRes, int closeDrawerContentDescRes)
-        {
-        }
+        public ActionBarDrawerToggle(Android.App.Activity activity, DrawerLayout drawerLayout, Toolbar toolbar, int openDrawerContentDescRes, int closeDrawerContentDescRes) { }
 
         public bool DrawerIndicatorEnabled { get; set; } = true;
 
-        public void SyncState()
-        {
-        }
+        public void SyncState() { }
     }
 
     public class AlertDialog : Android.App.AlertDialog
     {
-        AlertDialog(Context context) : base(context)
-        {
-        }
+        AlertDialog(Context context) : base(context) { }
 
         /// <summary>Each Create makes a new dialog from what was set so far.</summary>
         public class Builder : Java.Lang.Object

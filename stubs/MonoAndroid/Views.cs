@@ -58,9 +58,7 @@ namespace Android.Views
 
     public class Window : Java.Lang.Object
     {
-        public void SetSoftInputMode(SoftInput mode)
-        {
-        }
+        public void SetSoftInputMode(SoftInput mode) { }
     }
 
     public interface IMenu
@@ -113,13 +111,9 @@ namespace Android.Views
             Context = context;
         }
 
-        public View(Context context, IAttributeSet attrs) : this(context)
-        {
-        }
+        public View(Context context, IAttributeSet attrs) : this(context) { }
 
-        public View(Context context, IAttributeSet attrs, int defStyle) : this(context)
-        {
-        }
+        public View(Context context, IAttributeSet attrs, int defStyle) : this(context) { }
 
         public event EventHandler Click;
 
@@ -143,21 +137,15 @@ namespace Android.Views
 
         public void SetOnTouchListener(IOnTouchListener l) => TouchListener = l;
 
-        public void SetBackgroundResource(int resid)
-        {
-        }
+        public void SetBackgroundResource(int resid) { }
 
-        public void SetBackgroundColor(Color color)
-        {
-        }
+        public void SetBackgroundColor(Color color) { }
 
         public void SetWillNotDraw(bool willNotDraw) => WillNotDraw = willNotDraw;
 
         public void Invalidate() => Dirty = true;
 
-        protected virtual void OnDraw(Canvas canvas)
-        {
-        }
+        protected virtual void OnDraw(Canvas canvas) { }
 
         /// <summary>Left edge plus translation, as on Android.</summary>
         public virtual float GetX() => Left + _translationX;
@@ -217,9 +205,7 @@ namespace Android.Views
 
         public class MarginLayoutParams : LayoutParams
         {
-            public MarginLayoutParams(int width, int height) : base(width, height)
-            {
-            }
+            public MarginLayoutParams(int width, int height) : base(width, height) { }
 
             public int LeftMargin { get; set; }
             public int TopMargin { get; set; }
@@ -232,13 +218,9 @@ namespace Android.Views
             WillNotDraw = true;
         }
 
-        public ViewGroup(Context context, IAttributeSet attrs) : this(context)
-        {
-        }
+        public ViewGroup(Context context, IAttributeSet attrs) : this(context) { }
 
-        public ViewGroup(Context context, IAttributeSet attrs, int defStyle) : this(context)
-        {
-        }
+        public ViewGroup(Context context, IAttributeSet attrs, int defStyle) : this(context) { }
 
         public int ChildCount => Children.Count;
 

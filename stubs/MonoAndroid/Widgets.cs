@@ -39,9 +39,7 @@ namespace Android.Widget
     {
         string _text = "";
 
-        public TextView(Context context) : base(context)
-        {
-        }
+        public TextView(Context context) : base(context) { }
 
         public string Text
         {
@@ -53,42 +51,30 @@ namespace Android.Widget
 
         public void SetText(int resid) => Text = Context.GetString(resid);
 
-        public void SetTextColor(Color color)
-        {
-        }
+        public void SetTextColor(Color color) { }
 
-        public void SetTextSize(ComplexUnitType unit, float size)
-        {
-        }
+        public void SetTextSize(ComplexUnitType unit, float size) { }
     }
 
     public class EditText : TextView
     {
-        public EditText(Context context) : base(context)
-        {
-        }
+        public EditText(Context context) : base(context) { }
 
         public Android.Text.InputTypes InputType { get; set; } = Android.Text.InputTypes.ClassText;
 
-        public void SetSelection(int index)
-        {
-        }
+        public void SetSelection(int index) { }
     }
 
     public class AutoCompleteTextView : EditText
     {
-        public AutoCompleteTextView(Context context) : base(context)
-        {
-        }
+        public AutoCompleteTextView(Context context) : base(context) { }
 
         public IListAdapter Adapter { get; set; }
     }
 
     public class Button : TextView
     {
-        public Button(Context context) : base(context)
-        {
-        }
+        public Button(Context context) : base(context) { }
     }
 
     public class CompoundButton : Button
@@ -105,9 +91,7 @@ namespace Android.Widget
 
         bool _checked;
 
-        public CompoundButton(Context context) : base(context)
-        {
-        }
+        public CompoundButton(Context context) : base(context) { }
 
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
 
@@ -153,76 +137,52 @@ namespace Android.Widget
 
     public class CheckBox : CompoundButton
     {
-        public CheckBox(Context context) : base(context)
-        {
-        }
+        public CheckBox(Context context) : base(context) { }
     }
 
     public class RadioButton : CompoundButton
     {
-        public RadioButton(Context context) : base(context)
-        {
-        }
+        public RadioButton(Context context) : base(context) { }
     }
 
     public class ImageView : View
     {
-        public ImageView(Context context) : base(context)
-        {
-        }
+        public ImageView(Context context) : base(context) { }
 
-        public void SetImageDrawable(Drawable drawable)
-        {
-        }
+        public void SetImageDrawable(Drawable drawable) { }
 
-        public void SetImageResource(int resId)
-        {
-        }
+        public void SetImageResource(int resId) { }
     }
 
     public class ProgressBar : View
     {
-        public ProgressBar(Context context) : base(context)
-        {
-        }
+        public ProgressBar(Context context) : base(context) { }
     }
 
     public class FrameLayout : ViewGroup
     {
-        public FrameLayout(Context context) : base(context)
-        {
-        }
+        public FrameLayout(Context context) : base(context) { }
     }
 
     public class ScrollView : FrameLayout
     {
-        public ScrollView(Context context) : base(context)
-        {
-        }
+        public ScrollView(Context context) : base(context) { }
     }
 
     public class LinearLayout : ViewGroup
     {
         public new class LayoutParams : MarginLayoutParams
         {
-            public LayoutParams(int width, int height, float weight) : base(width, height)
-            {
-            }
+            public LayoutParams(int width, int height, float weight) : base(width, height) { }
 
             public GravityFlags Gravity { get; set; }
         }
 
-        public LinearLayout(Context context) : base(context)
-        {
-        }
+        public LinearLayout(Context context) : base(context) { }
 
-        public LinearLayout(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
+        public LinearLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-        public LinearLayout(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle)
-        {
-        }
+        public LinearLayout(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle) { }
 
         public Orientation Orientation { get; set; }
     }
@@ -231,22 +191,14 @@ namespace Android.Widget
     {
         public new class LayoutParams : MarginLayoutParams
         {
-            public LayoutParams(int width, int height) : base(width, height)
-            {
-            }
+            public LayoutParams(int width, int height) : base(width, height) { }
         }
 
-        public RelativeLayout(Context context) : base(context)
-        {
-        }
+        public RelativeLayout(Context context) : base(context) { }
 
-        public RelativeLayout(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
+        public RelativeLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-        public RelativeLayout(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle)
-        {
-        }
+        public RelativeLayout(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle) { }
     }
 
     public class RadioGroup : LinearLayout
@@ -261,9 +213,7 @@ namespace Android.Widget
             public int CheckedId { get; }
         }
 
-        public RadioGroup(Context context) : base(context)
-        {
-        }
+        public RadioGroup(Context context) : base(context) { }
 
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
 
@@ -290,13 +240,9 @@ namespace Android.Widget
         View GetView(int position, View convertView, ViewGroup parent);
     }
 
-    public interface IListAdapter : IAdapter
-    {
-    }
+    public interface IListAdapter : IAdapter { }
 
-    public interface ISpinnerAdapter : IAdapter
-    {
-    }
+    public interface ISpinnerAdapter : IAdapter { }
 
     public abstract class BaseAdapter : Java.Lang.Object, IListAdapter, ISpinnerAdapter
     {
@@ -309,9 +255,7 @@ namespace Android.Widget
         public abstract View GetView(int position, View convertView, ViewGroup parent);
 
         /// <summary>Rows are built anew whenever they are shown, so there is nothing to update.</summary>
-        public void NotifyDataSetChanged()
-        {
-        }
+        public void NotifyDataSetChanged() { }
     }
 
     /// <summary>
@@ -332,9 +276,7 @@ namespace Android.Widget
 
         public static ArrayAdapter CreateFromResource(Context context, int textArrayResId, int textViewResId) => new ArrayAdapter(context, textViewResId, context.Resources.GetStringArray(textArrayResId));
 
-        public void SetDropDownViewResource(int resource)
-        {
-        }
+        public void SetDropDownViewResource(int resource) { }
 
         public override int Count => _items.Count;
 
@@ -352,13 +294,9 @@ namespace Android.Widget
 
     public class ArrayAdapter<T> : ArrayAdapter
     {
-        public ArrayAdapter(Context context, int textViewResourceId, T[] objects) : base(context, textViewResourceId, objects.Cast<object>())
-        {
-        }
+        public ArrayAdapter(Context context, int textViewResourceId, T[] objects) : base(context, textViewResourceId, objects.Cast<object>()) { }
 
-        public ArrayAdapter(Context context, int textViewResourceId, IList<T> objects) : base(context, textViewResourceId, objects.Cast<object>())
-        {
-        }
+        public ArrayAdapter(Context context, int textViewResourceId, IList<T> objects) : base(context, textViewResourceId, objects.Cast<object>()) { }
     }
 
     public abstract class AdapterView : ViewGroup
@@ -381,14 +319,10 @@ namespace Android.Widget
 
         public class ItemLongClickEventArgs : ItemClickEventArgs
         {
-            public ItemLongClickEventArgs(AdapterView parent, View view, int position, long id) : base(parent, view, position, id)
-            {
-            }
+            public ItemLongClickEventArgs(AdapterView parent, View view, int position, long id) : base(parent, view, position, id) { }
         }
 
-        protected AdapterView(Context context) : base(context)
-        {
-        }
+        protected AdapterView(Context context) : base(context) { }
 
         public event EventHandler<ItemClickEventArgs> ItemClick;
         public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
@@ -411,9 +345,7 @@ namespace Android.Widget
 
     public class ListView : AdapterView
     {
-        public ListView(Context context) : base(context)
-        {
-        }
+        public ListView(Context context) : base(context) { }
 
         public IListAdapter Adapter { get; set; }
 
@@ -426,9 +358,7 @@ namespace Android.Widget
     {
         ISpinnerAdapter _adapter;
 
-        protected AbsSpinner(Context context) : base(context)
-        {
-        }
+        protected AbsSpinner(Context context) : base(context) { }
 
         public ISpinnerAdapter Adapter
         {
@@ -447,15 +377,11 @@ namespace Android.Widget
 
     public class Spinner : AbsSpinner
     {
-        public Spinner(Context context) : base(context)
-        {
-        }
+        public Spinner(Context context) : base(context) { }
     }
 
     public class TimePicker : FrameLayout
     {
-        public TimePicker(Context context) : base(context)
-        {
-        }
+        public TimePicker(Context context) : base(context) { }
     }
 }
