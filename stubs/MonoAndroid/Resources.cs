@@ -135,33 +135,43 @@ namespace MonoAndroid
 
         internal static string Kind(string xmlName) => Kinds.TryGetValue(xmlName, out var kind) ? kind : xmlName;
 
+        /// <summary>
+        /// Reads the assemblies that use the stand-in, loading the ones they reference.
+        /// </summary>
         static void Scan()
         {
-            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies().Where(a => !_seen.Contains(a)).ToList())
+            List<Assembly> fresh;
+            while ((fresh = AppDomain.CurrentDomain.GetAssemblies().Where(a => !_seen.Contains(a)).ToList()).Count > 0)
+                foreach (var asm in fresh)
+                    Scan(asm);
+        }
+
+        static void Scan(Assembly asm)
+        {
+            _seen.Add(asm);
+            if (asm != typeof(Res).Assembly && !asm.GetReferencedAssemblies().Any(a => a.Name == typeof(Res).Assembly.GetName().Name))
+                return;
+            foreach (var reference in asm.GetReferencedAssemblies())
+                Assembly.Load(reference);
+            var pack = new Pack { Assembly = asm };
+            _packs.Add(pack);
+            foreach (var kind in asm.GetTypes().Where(t => t.Name == "Resource" && !t.IsNested).SelectMany(t => t.GetNestedTypes()))
+                foreach (var field in kind.GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(int)))
+                    Add(pack, kind.Name, asm == typeof(Res).Assembly ? field.Name.ToLowerInvariant() : field.Name, (int)field.GetValue(null));
+            foreach (var resource in asm.GetManifestResourceNames().Where(n => n.EndsWith(".xml")))
             {
-                _seen.Add(asm);
-                if (asm != typeof(Res).Assembly && !asm.GetReferencedAssemblies().Any(a => a.Name == typeof(Res).Assembly.GetName().Name))
+                var parts = resource.Split('.');
+                if (parts.Length < 4 || parts[parts.Length - 4] != "Resources")
                     continue;
-                var pack = new Pack { Assembly = asm };
-                _packs.Add(pack);
-                foreach (var kind in asm.GetTypes().Where(t => t.Name == "Resource" && !t.IsNested).SelectMany(t => t.GetNestedTypes()))
-                    foreach (var field in kind.GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(int)))
-                        Add(pack, kind.Name, asm == typeof(Res).Assembly ? field.Name.ToLowerInvariant() : field.Name, (int)field.GetValue(null));
-                foreach (var resource in asm.GetManifestResourceNames().Where(n => n.EndsWith(".xml")))
-                {
-                    var parts = resource.Split('.');
-                    if (parts.Length < 4 || parts[parts.Length - 4] != "Resources")
-                        continue;
-                    XElement root;
-                    using (var stream = asm.GetManifestResourceStream(resource))
-                        root = XDocument.Load(stream).Root;
-                    var folder = Kind(parts[parts.Length - 3]);
-                    if (folder != "Values")
-                        pack.Files[folder + "/" + parts[parts.Length - 2]] = root;
-                    else
-                        foreach (var value in root.Elements())
-                            pack.Values[Kind(value.Name.LocalName) + "/" + Attr(value, "name")] = value;
-                }
+                XElement root;
+                using (var stream = asm.GetManifestResourceStream(resource))
+                    root = XDocument.Load(stream).Root;
+                var folder = Kind(parts[parts.Length - 3]);
+                if (folder != "Values")
+                    pack.Files[folder + "/" + parts[parts.Length - 2]] = root;
+                else
+                    foreach (var value in root.Elements())
+                        pack.Values[Kind(value.Name.LocalName) + "/" + Attr(value, "name")] = value;
             }
         }
 
