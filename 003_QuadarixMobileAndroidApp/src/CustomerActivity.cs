@@ -148,7 +148,7 @@ namespace Quadarix.Mobile.AndroidApp
                     StartActivity(typeof(MainActivity));
                 });
             }
-            else if (result.Status != WifiPicker.WifiResultStatus.Canceled)
+            else if (result.Status != WifiPicker.WifiResultStatus.Cancelled)
             {
                 ShowManualConnect();
             }

@@ -200,7 +200,7 @@ namespace Quadarix.Mobile.AndroidApp
             {
                 if (_model.ZonePositionStatus == ZonePositionStatus.Off)
                 {
-                    _parent.SubmitChange(_model, ManualRun.BlowOut);
+                    _parent.SubmitChange(_model, ManualRun.OpenValve);
                 }
             }    
             else if(sender == _isEnabledOn) 
@@ -238,13 +238,13 @@ namespace Quadarix.Mobile.AndroidApp
 
         void UpdateUI()
         {
-            // Manual checks On and BlowOut checks blow-out. Every other status shows both groups
+            // Watering checks On and Flush checks blow-out. Every other status shows both groups
             // off.
-            if (_model.ZonePositionStatus == ZonePositionStatus.Manual ||
-                _model.ZonePositionStatus == ZonePositionStatus.BlowOut)
+            if (_model.ZonePositionStatus == ZonePositionStatus.Watering ||
+                _model.ZonePositionStatus == ZonePositionStatus.Flush)
             {
-                _enabledGroup.Check(_model.ZonePositionStatus == ZonePositionStatus.Manual ? Resource.Id.isEnabledOn : Resource.Id.isEnabledOff);
-                _flushGroup.Check(_model.ZonePositionStatus == ZonePositionStatus.BlowOut ? Resource.Id.blowOutOn : Resource.Id.blowOutOff);
+                _enabledGroup.Check(_model.ZonePositionStatus == ZonePositionStatus.Watering ? Resource.Id.isEnabledOn : Resource.Id.isEnabledOff);
+                _flushGroup.Check(_model.ZonePositionStatus == ZonePositionStatus.Flush ? Resource.Id.blowOutOn : Resource.Id.blowOutOff);
             }
             else
             {

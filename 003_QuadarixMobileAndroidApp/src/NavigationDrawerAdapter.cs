@@ -30,7 +30,7 @@ namespace Quadarix.Mobile.AndroidApp
 
         public override Java.Lang.Object GetItem(int position)
         {
-            return this.mTitles[position] as Java.Lang.Object;
+            return this.mTitles[position];
         }
 
         public override long GetItemId(int position)

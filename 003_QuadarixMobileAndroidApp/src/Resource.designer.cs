@@ -1192,4 +1192,11 @@ namespace Quadarix.Mobile.AndroidApp
 		}
 	}
 }
+
+namespace Quadarix.Mobile.AndroidApp.Resources
+{
+	public class R : Resource
+	{
+	}
+}
 #pragma warning restore 1591

@@ -203,11 +203,11 @@ namespace Quadarix.Mobile.AndroidApp
         {
             // Show Revolutions OR Duration (watering time)
             var type = _model.SprinklerInformation.ElementAt(e.Position).ZoneType;
-            if (type == Zone.Duration)
+            if (type == Zone.Valve)
             {
                 ShowSetDuration(e.Position);
             }
-            else if (type == Zone.Revolution)
+            else if (type == Zone.Sprinkler)
             {
                 ShowSetRevolutions(e.Position);
             }

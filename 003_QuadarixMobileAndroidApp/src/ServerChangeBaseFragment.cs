@@ -88,7 +88,7 @@ namespace Quadarix.Mobile.AndroidApp
                 {
                     ServerChanged(AppData.Instance.AvailableServers.ElementAt(result), showChangeZone);
                     RefreshMenu();
-                }, hideCancel: true);
+                }, cancelable: false);
             return false;
         }
 
@@ -154,7 +154,7 @@ namespace Quadarix.Mobile.AndroidApp
                     // zone value, not the list position.
                     ZoneChanged(AppData.Instance.GetZoneIndices(ShowOnlySprinklerZones).ElementAt(result));
                     RefreshMenu();
-                }, hideCancel: true);
+                }, cancelable: false);
             return false;
         }
 

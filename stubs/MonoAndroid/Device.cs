@@ -89,6 +89,8 @@ namespace MonoAndroid
         {
             Stop();
             Phone = phone;
+            // Like Mono.Android, the Personal folder is the app's files folder.
+            System.Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", DataDir("files"));
             Output = output;
             App = null;
             Activities.Clear();
