@@ -1,8 +1,5 @@
-using System;
 using System.IO;
-using AndroidHost;
 using MonoAndroid;
-using Quadarix.Mobile.AndroidApp;
 using Xunit;
 
 namespace Quadarix.Tests.App
@@ -11,22 +8,10 @@ namespace Quadarix.Tests.App
     /// J1 and J2: the app started on the host, the customer screen typed at as a user would.
     /// </summary>
     [Collection("Host")]
-    public class CustomerTests : IDisposable
+    public class CustomerTests : HostTest
     {
-        readonly string _dataFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-        readonly Host _host;
-
-        public CustomerTests()
+        public CustomerTests() : base(new Phone { Ssid = "HomeNet" })
         {
-            _host = new Host(new Phone { Ssid = "HomeNet", DataFolder = _dataFolder });
-            _host.Start(typeof(Quadarix.Mobile.AndroidApp.App).Assembly);
-        }
-
-        public void Dispose()
-        {
-            Assert.DoesNotContain("crash:", _host.Output);
-            _host.Dispose();
-            Directory.Delete(_dataFolder, true);
         }
 
         [Fact]
