@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using AndroidHost;
 using MonoAndroid;
 using Quadarix.Stubs.Controller;
@@ -12,20 +11,15 @@ namespace Quadarix.Tests.App
     /// added and selected, and the main screen has loaded its dashboard.
     /// </summary>
     [Collection("Host")]
-    public abstract class ConnectedAppTest : IDisposable
+    public abstract class ConnectedAppTest : HostTest
     {
-        readonly string _dataFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-        protected readonly SprinklerController Device = new SprinklerController();
-        protected readonly Host Host;
-
         // Port 80 as the app uses it, on a loopback address of this test run's own.
         protected static readonly string Address = $"127.0.{Environment.ProcessId % 250 + 1}.2";
+        protected readonly SprinklerController Device = new SprinklerController();
 
-        protected ConnectedAppTest()
+        protected ConnectedAppTest() : base(new Phone { Ssid = "HomeNet", Nsd = { new NsdService { Name = "Quadarix-1", Host = Address } } })
         {
             Device.Start(Address);
-            Host = new Host(new Phone { Ssid = "HomeNet", DataFolder = _dataFolder, Nsd = { new NsdService { Name = "Quadarix-1", Host = Address } } });
-            Host.Start(typeof(Quadarix.Mobile.AndroidApp.App).Assembly);
             Host.Run("click btnAdd");
             Host.Run("text txtName Alice");
             Host.Run("text txtAddress 1 Main St");
@@ -35,14 +29,14 @@ namespace Quadarix.Tests.App
             Assert.True(Host.WaitFor("Next watering day", 30));
         }
 
+        protected Host Host => _host;
+
         protected ControllerState State => Device.State;
 
-        public void Dispose()
+        public override void Dispose()
         {
-            Assert.DoesNotContain("crash:", Host.Output);
-            Host.Dispose();
             Device.Stop();
-            Directory.Delete(_dataFolder, true);
+            base.Dispose();
         }
     }
 }
