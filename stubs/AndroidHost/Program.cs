@@ -32,6 +32,8 @@ namespace AndroidHost
                     host.Run(line);
                 }
             }
+            // As Android ends an app's process, with whatever threads the app left running.
+            Environment.Exit(0);
         }
     }
 }
