@@ -21,8 +21,7 @@ namespace Quadarix.Mobile.AndroidApp
         Activity _activity;
 
         /// <summary>
-        /// Removal is by string resource, so the rollover row disappears but the remaining rows
-        /// shift up one position.
+        /// Removal is by string resource; the rollover row is the last, so no other row shifts.
         /// </summary>
         public SettingsArrayAdapter(Activity activity, bool showRollover)
         {
@@ -75,6 +74,18 @@ namespace Quadarix.Mobile.AndroidApp
             new NavigationItem()
             {
                 ImageResource = Resource.Drawable.wait, StringResource = Resource.String.settings_manual
+            },
+            new NavigationItem()
+            {
+                ImageResource = Resource.Drawable.settings, StringResource = Resource.String.settings_email_log
+            },
+            new NavigationItem()
+            {
+                ImageResource = Resource.Drawable.settings, StringResource = Resource.String.settings_passwords
+            },
+            new NavigationItem()
+            {
+                ImageResource = Resource.Drawable.settings, StringResource = Resource.String.settings_wifi_modes
             },
               new NavigationItem()
             {

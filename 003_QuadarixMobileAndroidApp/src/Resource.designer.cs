@@ -1186,6 +1186,15 @@ namespace Quadarix.Mobile.AndroidApp
 			// aapt resource value: 0x7f1000b2
 			public const int zone_select_title = 2131755186;
 
+			// aapt resource value: 0x7f1000b3
+			public const int settings_email_log = 2131755187;
+
+			// aapt resource value: 0x7f1000b4
+			public const int settings_passwords = 2131755188;
+
+			// aapt resource value: 0x7f1000b5
+			public const int settings_wifi_modes = 2131755189;
+
 			private String()
 			{
 			}

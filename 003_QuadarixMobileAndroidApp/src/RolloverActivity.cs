@@ -115,11 +115,11 @@ namespace Quadarix.Mobile.AndroidApp
         {
             // The callback's result is not checked. The state is reset and the result screen is
             // shown either way.
-            AppData.Instance.AppLogic.RolloverToAccessPoint(obj =>
+            AppData.Instance.AppLogic.RolloverToAccessPoint(obj => RunOnUiThread(() =>
             {
                 AppData.Instance.AppLogic.ResetRolloverState();
                 GoToFragment(new RolloverDirectConnectResultFragment());
-            });
+            }));
         }
 
 
@@ -144,7 +144,7 @@ namespace Quadarix.Mobile.AndroidApp
         {
             // Stored so GetWifiNetwork can report the SSID on the status step.
             _currentRolloverSsid = ssid;
-            AppData.Instance.AppLogic.RolloverToPrivateNetwork(ssid, password, success =>
+            AppData.Instance.AppLogic.RolloverToPrivateNetwork(ssid, password, success => RunOnUiThread(() =>
                 {
                     // The callback may arrive after the user has left.
                     if (IsFinishing)
@@ -159,7 +159,7 @@ namespace Quadarix.Mobile.AndroidApp
                     {
                         Toast.MakeText(this, Resource.String.rollover_save_failed, ToastLength.Long).Show();
                     }
-                });
+                }));
         }
 
         public void GoToNetworkSuccess()

@@ -32,7 +32,7 @@ namespace Quadarix.Mobile.AndroidApp
 			Cheeseknife.Inject (this, result);
 			// Zone editing support is taken from the firmware revision and passed to the adapter,
 			// which decides what it shows.
-			var isZoneEditSupported = FirmwareUtils.IsAtLeastVersionD (AppData.Instance.AppLogic.GetFirmwareInformation ().Rev);
+			var isZoneEditSupported = FirmwareUtils.IsAtLeastVersionD (AppData.Instance.AppLogic.GetFirmwareInformation ()?.Rev);
 			var adapter = new SettingsArrayAdapter (Activity, isZoneEditSupported);
 			_list.Adapter = adapter;
 
@@ -46,8 +46,8 @@ namespace Quadarix.Mobile.AndroidApp
 		}
 
 		/// <summary>
-		/// Row positions map to fixed actions: 0 app info, 1 firmware info, 2 rollover, 3 e-mail
-		/// log; other positions do nothing.
+		/// Row positions map to fixed actions: 0 app info, 1 firmware info, 2 e-mail log, 3
+		/// passwords, 4 Wi-Fi modes, 5 rollover; other positions do nothing.
 		/// </summary>
 		[InjectOnItemClick(Resource.Id.list)]
 		private void OnClickListView (object sender, AdapterView.ItemClickEventArgs e)
@@ -56,11 +56,15 @@ namespace Quadarix.Mobile.AndroidApp
 				_parent.OpenAppInfo ();
 			} else if (e.Position == 1) {
 				_parent.OpenFirmwareInfo ();
-			} else if (e.Position == 2) {
+			} else if (e.Position == 5) {
 				// Rollover opens as its own activity rather than through the parent.
 				StartActivity (new Android.Content.Intent (Activity, typeof(RolloverActivity)));
-			} else if (e.Position == 3) {
+			} else if (e.Position == 2) {
 				_parent.OpenEmailLog ();
+			} else if (e.Position == 3) {
+				_parent.OpenPasswords ();
+			} else if (e.Position == 4) {
+				_parent.OpenWifiModes ();
 			}
 		}
 

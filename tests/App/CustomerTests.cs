@@ -8,7 +8,8 @@ using Xunit;
 namespace Quadarix.Tests.App
 {
     /// <summary>
-    /// J1 and J2: the app started on the host, the customer screen typed at as a user would.
+    /// J1 and J2: the app started on the host, the customer screen typed at as a user would; and
+    /// J22's settings before any controller read.
     /// </summary>
     [Collection("Host")]
     public class CustomerTests : IDisposable
@@ -70,6 +71,18 @@ namespace Quadarix.Tests.App
             _host.Run("dialog positive");
             Assert.Contains("lblNoCustomers TextView", _host.Run("screen"));
             Assert.Contains("activity finished: CustomerActivity", _host.Run("back"));
+        }
+
+        [Fact]
+        public void SettingsBeforeAnyControllerReadFindNoFirmwareInformation()
+        {
+            _host.Phone.Connected = false;
+            _host.Run("start MainActivity");
+            _host.Run("dialog positive");
+            _host.Run("menu home");
+            _host.Run("item drawer 5");
+            Assert.DoesNotContain("Rollover", _host.Run("screen"));
+            Assert.Contains("Firmware information not found", _host.Run("item list 1"));
         }
     }
 }
