@@ -29,7 +29,7 @@ namespace Quadarix.Stubs.Controller
         public int Position;
         public string Date, Time, Ssid, Password;
         public bool AccessPointMode = true;
-        public ZonePositionStatus Status = ZonePositionStatus.Ready;
+        public ZonePositionStatus Status = ZonePositionStatus.Off;
 
         ZonePositionStatus _busyStatus;
         DateTime _busyUntil;
