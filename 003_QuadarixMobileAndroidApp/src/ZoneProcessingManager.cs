@@ -50,11 +50,18 @@ namespace Quadarix.Mobile.AndroidApp
                 }
 
                 var wait = 0;
+                var drained = false;
                 lock (_lock)
                 {
                     // Polls every 1000 ms when idle and every 500 ms when work remains. A new
                     // request can therefore wait up to one second.
                     wait = _queue.Count == 0 ? 1000 : 500;
+                    // The queue drained: a task ran, none is left, and nothing cleared it since.
+                    drained = taskToDo != null && _queue.Count == 0 && _shouldUpdate;
+                }
+                if (drained)
+                {
+                    DoneProcessing?.Invoke(this, EventArgs.Empty);
                 }
                 Thread.Sleep(wait);
             }
@@ -73,6 +80,7 @@ namespace Quadarix.Mobile.AndroidApp
 
                 AppData.Instance.Log("Adding task. Current count: " + _queue.Count);
                 _queue.Enqueue(task);
+                _shouldUpdate = true;
                 return true;
             }
         }
@@ -82,6 +90,7 @@ namespace Quadarix.Mobile.AndroidApp
             lock (_lock)
             {
                 _queue.Clear();
+                _shouldUpdate = false;
             }
         }
 

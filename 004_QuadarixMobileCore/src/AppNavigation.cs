@@ -62,7 +62,7 @@ namespace Quadarix.Mobile.Core
             _bus.Post("109", this, model);
         }
 
-        public void StartPositioningSuccess(ZoneStatusResponse response)
+        public void StartPositioningSuccess(ZonePositionResponse response)
         {
             _bus.Post("110", this, response);
         }

@@ -28,6 +28,7 @@ namespace Quadarix.Mobile.Core
             {
                 return null;
             }
+            _appNav.StartPositioningSuccess(status);
             success = await HttpHelper.ExecuteRequestAsync(async () =>
             {
                 returnModel = await _httpClient.LoadZone(serverId, zone);

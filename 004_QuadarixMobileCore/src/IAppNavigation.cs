@@ -25,7 +25,7 @@ namespace Quadarix.Mobile.Core
         void DeleteServerSuccess(int deletedServer);
         void EditServerSuccess(ViewModels.Server server);
         void SubmitManualChangeSuccess(ManualViewModel model);
-        void StartPositioningSuccess (ZoneStatusResponse response);
+        void StartPositioningSuccess (ZonePositionResponse response);
         void UpdatePointSuccess(ZonePositionResponse response);
         void AddUpdatePointSuccess(ZonePositionResponse response);
         void GoToPositionSuccess(ZonePositionResponse response);

@@ -140,7 +140,7 @@ namespace Quadarix.Stubs.Controller
                 case TokenConsts.GET_ZONE_STATUS:
                     return $"Zone:{State.Zone}|Positions:{zone.Points.Count}|Calibrated:{(zone.Calibrated ? 1 : 0)}|MD:{zone.MaxDistance}|MA:{zone.MaxAngle}|";
                 case TokenConsts.GET_ZONE_POSITION:
-                    // Position 0 is the head itself; 1 to the count are the stored points in angle order.
+                    // Position 0 is the head itself; 1 to the count are the stored points in sweep order.
                     bool stored = State.Position > 0 && State.Position <= zone.Points.Count;
                     int angle = stored ? zone.Points[State.Position - 1].Angle : (int)zone.Angle;
                     int distance = stored ? zone.Points[State.Position - 1].Distance : zone.Distance;
@@ -283,9 +283,11 @@ namespace Quadarix.Stubs.Controller
                     zone.Points.RemoveAll(x => x.Angle == (int)zone.Angle);
                     break;
                 case ZoneAction.Insert:
+                    // The points stay in the head's sweep order, starting from the first point.
+                    int start = zone.Points.Count > 0 ? zone.Points[0].Angle : 0;
                     zone.Points.RemoveAll(x => x.Angle == (int)zone.Angle);
                     zone.Points.Add(new PointState((int)zone.Angle, zone.Distance));
-                    zone.Points.Sort((a, b) => a.Angle.CompareTo(b.Angle));
+                    zone.Points = zone.Points.OrderBy(x => (x.Angle - start + zone.MaxAngle + 1) % (zone.MaxAngle + 1)).ToList();
                     break;
                 case ZoneAction.Calibrate:
                     zone.Calibrated = true;

@@ -25,9 +25,9 @@ namespace Quadarix.Tests.HttpClient
             await Client.SetPointDistance(0, 264);
             response = await Client.Save(0);
             Assert.Equal(264, response.Distance);
-            Assert.Equal(new[] { (response.Angle, 264), (30, 240), (120, 300), (200, 180) }, State.CurrentZone.Points.Select(x => (x.Angle, x.Distance)));
+            Assert.Equal(new[] { (30, 240), (120, 300), (200, 180), (response.Angle, 264) }, State.CurrentZone.Points.Select(x => (x.Angle, x.Distance)));
 
-            response = await Client.GoToPosition(3, 120);
+            response = await Client.GoToPosition(2, 120);
             Assert.Equal((120, 300), (response.Angle, response.Distance));
             await Client.DeletePoint(0, new ZonePoint(120, 300));
             Assert.DoesNotContain(State.CurrentZone.Points, x => x.Angle == 120);
