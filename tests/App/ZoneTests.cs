@@ -123,7 +123,7 @@ namespace Quadarix.Tests.App
             State.Servers[0].ZoneData[0].Calibrated = false;
             OpenZone();
             Host.Run("dialog negative");
-            Assert.Equal(ZonePositionStatus.Ready, State.Status);
+            Assert.Equal(ZonePositionStatus.Off, State.Status);
 
             Host.Run("menu calibrate");
             Assert.True(Host.WaitFor("Start programming?", 30));
