@@ -546,6 +546,7 @@ namespace Quadarix.Mobile.AndroidApp
 
         protected override void ZoneChanged(int id)
         {
+            _parent.LoadSchedule(AppData.Instance.AppLogic.CurrentServer, id);
         }
 
         public void OnNothingSelected(AdapterView parent)

@@ -46,7 +46,7 @@ namespace Quadarix.Mobile.AndroidApp
         {
             var row = convertView ?? activity.LayoutInflater.Inflate(Resource.Layout.row_item_servers, parent, false);
             IZoneList item = data[position];
-            row.FindViewById<TextView>(Resource.Id.first).Text = string.Format(Application.Context.GetString(Resource.String.zone), item.Left);
+            row.FindViewById<TextView>(Resource.Id.first).Text = string.Format(Application.Context.GetString(Resource.String.server_number), item.Left);
             row.FindViewById<TextView>(Resource.Id.three).Text = string.Format(Application.Context.GetString(Resource.String.area), item.Middle);
             row.FindViewById<TextView>(Resource.Id.second).Text = string.Format(Application.Context.GetString(Resource.String.flow), item.Flow);
             // Sensor is cast to an index into the SensorTypes array, so every enum value needs a

@@ -75,7 +75,8 @@ namespace Quadarix.Mobile.Core
 		public async Task DeleteServer(int server)
 		{
 			// The server must be selected first; if switching fails nothing is deleted.
-			if(await ChangeServer(server))
+			await ChangeServer(server);
+			if(CurrentServer == server)
 			{
 				Logger.Debug("Deleting Server: " + server);
 				if(await HttpHelper.ExecuteRequestAsync(async () => await _httpClient.DeleteServer(server), _appLayer, _appLayer.GetTranslation("deleting_server"))) 

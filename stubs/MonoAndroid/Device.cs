@@ -379,7 +379,8 @@ namespace MonoAndroid
         internal static string RowText(View row)
         {
             var texts = row.Tree().OfType<TextView>().Where(t => t.Visibility == ViewStates.Visible && t.Text != "").Select(t => t.Text).ToList();
-            return texts.Count == 0 ? "(row)" : string.Join(" | ", texts);
+            var background = row.BackgroundResource == 0 ? "" : " (background " + (Res.Name("Drawable", row.BackgroundResource) ?? Res.Name("Color", row.BackgroundResource)) + ")";
+            return (texts.Count == 0 ? "(row)" : string.Join(" | ", texts)) + background;
         }
 
         #endregion

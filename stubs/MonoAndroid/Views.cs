@@ -105,6 +105,7 @@ namespace Android.Views
         internal IOnTouchListener TouchListener;
         internal bool WillNotDraw, Dirty = true;
         internal List<string> Drawn;
+        internal int BackgroundResource;
 
         public View(Context context)
         {
@@ -137,7 +138,7 @@ namespace Android.Views
 
         public void SetOnTouchListener(IOnTouchListener l) => TouchListener = l;
 
-        public void SetBackgroundResource(int resid) { }
+        public void SetBackgroundResource(int resid) => BackgroundResource = resid;
 
         public void SetBackgroundColor(Color color) { }
 

@@ -230,8 +230,9 @@ namespace Quadarix.Stubs.Controller
         }
 
         /// <summary>
-        /// Servers are numbered by their place in the list. Add selects the new server; Delete
-        /// selects the one that takes the deleted number, or the last.
+        /// Servers are numbered by their place in the list. Add selects the new server (its last
+        /// watering day is the day it was added); Delete selects the one that takes the deleted
+        /// number, or the last.
         /// </summary>
         void PostServer(Dictionary<string, string> fields)
         {
@@ -239,7 +240,7 @@ namespace Quadarix.Stubs.Controller
             int action = Int(fields, "Action", -1);
             if (action == (int)ServerAction.Add)
             {
-                State.Servers.Add(new ServerState());
+                State.Servers.Add(new ServerState { LastWateringDay = DateTime.Today.ToString("yyyy-MM-dd") });
                 State.Server = State.Servers.Count - 1;
                 return;
             }
