@@ -95,7 +95,7 @@ namespace Quadarix.Tests.App
             _host.Run("menu home");
             Assert.DoesNotContain("drawer ListView", _host.Run("screen"));
 
-            foreach (var (row, title, shown) in new[] { (1, "Servers", "0: Zone 1"), (2, "Zones", "Select a server"), (3, "Schedule", "Select a server"),
+            foreach (var (row, title, shown) in new[] { (1, "Servers", "0: Server 1"), (2, "Zones", "Select a server"), (3, "Schedule", "Select a server"),
                 (4, "Manual", "Select a server"), (5, "Settings", "0: App information"), (0, "Dashboard", "Rotor") })
             {
                 _host.Run("menu home");
