@@ -109,7 +109,7 @@ namespace Android.App
             if (Device.IsUiThread)
                 action();
             else
-                Device.Post(action);
+                Device.Post(action, Queue);
         }
 
         /// <summary>Like Android, the activity goes once the current UI work is done.</summary>

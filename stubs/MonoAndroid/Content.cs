@@ -47,7 +47,10 @@ namespace Android.Content
         /// <summary>
         /// Like Android, the activity starts once the current UI work is done.
         /// </summary>
-        public void StartActivity(Intent intent) => Device.Post(() => Device.Launch(intent));
+        public void StartActivity(Intent intent) => Device.Post(() => Device.Launch(intent), Queue);
+
+        /// <summary>The UI thread's queue of the app run this context was made in.</summary>
+        internal readonly System.Collections.Concurrent.BlockingCollection<Action> Queue = Device.Queue;
 
         public void StartActivity(Type type) => StartActivity(new Intent(this, type));
 

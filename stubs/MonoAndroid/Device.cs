@@ -99,7 +99,7 @@ namespace MonoAndroid
             var queue = _queue = new BlockingCollection<Action>();
             _thread = new Thread(() =>
             {
-                SynchronizationContext.SetSynchronizationContext(new UiContext());
+                SynchronizationContext.SetSynchronizationContext(new UiContext { Queue = queue });
                 foreach (var action in queue.GetConsumingEnumerable())
                 {
                     Run(action);
@@ -129,12 +129,18 @@ namespace MonoAndroid
             }
         }
 
-        internal static void Post(Action action)
+        internal static BlockingCollection<Action> Queue => _queue;
+
+        /// <summary>
+        /// Queues the action for the UI thread of the app run that queue belongs to (default: the
+        /// current one); work left behind by an app the host has ended is dropped.
+        /// </summary>
+        internal static void Post(Action action, BlockingCollection<Action> queue = null)
         {
             Interlocked.Increment(ref _pending);
             try
             {
-                _queue.Add(action);
+                (queue ?? _queue).Add(action);
             }
             catch (Exception)
             {
@@ -180,7 +186,8 @@ namespace MonoAndroid
 
         class UiContext : SynchronizationContext
         {
-            public override void Post(SendOrPostCallback d, object state) => Device.Post(() => d(state));
+            internal BlockingCollection<Action> Queue;
+            public override void Post(SendOrPostCallback d, object state) => Device.Post(() => d(state), Queue);
             public override void Send(SendOrPostCallback d, object state) => Invoke(() => d(state));
             public override SynchronizationContext CreateCopy() => this;
         }
