@@ -142,7 +142,7 @@ namespace Quadarix.Mobile.Core
 
             _errorMessageManager = new ErrorMessageManager(appLayer);
 
-            // Every unknown-token response from any request is shown as an unable-to-start zone
+            // Every unknown-token response from any request is shown as a server zone
             // error.
             HttpHelper.UnknownTokenResponseAction = () =>
                 {

@@ -20,12 +20,7 @@ namespace Quadarix.Tests.App
         protected ConnectedAppTest() : base(new Phone { Ssid = "HomeNet", Nsd = { new NsdService { Name = "Quadarix-1", Host = Address } } })
         {
             Device.Start(Address);
-            Host.Run("click btnAdd");
-            Host.Run("text txtName Alice");
-            Host.Run("text txtAddress 1 Main St");
-            Host.Run("click btnDone");
-            Host.Run("item lstView 0");
-            Host.Run("click btnSelect");
+            Select();
             Assert.True(Host.WaitFor("Next watering day", 30));
         }
 

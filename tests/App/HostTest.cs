@@ -22,6 +22,17 @@ namespace Quadarix.Tests.App
             _host.Start(typeof(Quadarix.Mobile.AndroidApp.App).Assembly);
         }
 
+        /// <summary>Adds a customer, selects it and presses Select; returns what was printed.</summary>
+        protected string Select()
+        {
+            _host.Run("click btnAdd");
+            _host.Run("text txtName Alice");
+            _host.Run("text txtAddress 1 Main St");
+            _host.Run("click btnDone");
+            _host.Run("item lstView 0");
+            return _host.Run("click btnSelect");
+        }
+
         public virtual void Dispose()
         {
             Assert.DoesNotContain("crash:", _host.Output);

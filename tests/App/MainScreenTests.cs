@@ -27,15 +27,6 @@ namespace Quadarix.Tests.App
             base.Dispose();
         }
 
-        string Select()
-        {
-            _host.Run("click btnAdd");
-            _host.Run("text txtName Alice");
-            _host.Run("text txtAddress 1 Main St");
-            _host.Run("click btnDone");
-            _host.Run("item lstView 0");
-            return _host.Run("click btnSelect");
-        }
 
         void OpenDashboard()
         {
