@@ -52,7 +52,11 @@ namespace Quadarix.Stubs.Controller
         /// </summary>
         public int Delay => Math.Max(0, (int)Math.Ceiling((_busyUntil - DateTime.UtcNow).TotalSeconds));
 
-        public ZonePositionStatus CurrentStatus => Delay > 0 ? _busyStatus : Status;
+        /// <summary>
+        /// A health error on the current zone is reported while nothing else keeps the controller busy.
+        /// </summary>
+        public ZonePositionStatus CurrentStatus => Delay > 0 ? _busyStatus
+            : CurrentZone.Error != SprinklerHealthError.None && (Status == ZonePositionStatus.Off || Status == ZonePositionStatus.Ready) ? ZonePositionStatus.SprinklerError : Status;
 
         public void Wait(ZonePositionStatus during, int seconds, ZonePositionStatus after)
         {

@@ -137,22 +137,23 @@ namespace Quadarix.Tests.App
         [Fact]
         public void ErrorStatusShowsItsDialogAndClearAndExitErases()
         {
+            // Zone 1 of server 2 has the seeded rotor error, which the Schedule screen's status read finds.
+            ZoneState faulty = State.Servers[1].ZoneData[0];
+            faulty.Points.Add(new PointState(90, 200));
+            Host.Run("menu home");
+            Host.Run("item drawer 3");
+            Host.Run("dialog item 1");
+            Assert.True(Host.WaitFor("dialog: \"Rotor error\"", 15));
+            Assert.Contains("message: Check the sprinkler rotor for blockage.", Host.Output);
+            Host.Run("dialog positive");
+            Assert.True(Host.WaitFor("progress dismissed", 15));
+            Assert.Empty(faulty.Points);
+
             StartProgramming();
             State.Status = ZonePositionStatus.ServerError;
             Host.Run("click saveInsertButton");
             Assert.True(Host.WaitFor("dialog: \"Server error\""));
             Assert.Contains("buttons: positive \"OK\"", Host.Run("screen"));
-            Host.Run("dialog positive");
-
-            State.Status = ZonePositionStatus.SprinklerError;
-            State.CurrentZone.Error = SprinklerHealthError.Rotor;
-
-            Host.Run("click saveInsertButton");
-            Assert.True(Host.WaitFor("dialog: \"Rotor error\"", 15));
-            Assert.Contains("message: Check the sprinkler rotor for blockage.", Host.Output);
-            Host.Run("dialog positive");
-            Assert.True(Host.WaitFor("rotateButton Button \"Rotate\" (disabled)", 15));
-            Assert.Empty(State.CurrentZone.Points);
         }
     }
 
