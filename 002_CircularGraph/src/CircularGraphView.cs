@@ -185,8 +185,9 @@ namespace CircularGraph
             {
                 var yPoint = incremental * i;
 
-                // adjust y position so text can fit
-                yPoint -= 2;
+                // adjust y position so text can fit; the top line goes one text height down so its
+                // label stays on the view
+                yPoint = Math.Max(yPoint - 2, _textSize);
 
                 canvas.DrawText((-i * 10 + MAX_HEIGHT).ToString(), 2, yPoint, _textPaint);
 
@@ -231,12 +232,13 @@ namespace CircularGraph
             var right = _currentCenter + DEGREE_WIDTH / 2;
 
             // 240 must lie within centre ±60 for the marker to be shown. Otherwise the marker is
-            // detached from the view.
+            // detached from the view until 240 is back in range.
             if(left > 240 || right < 240)
             {
                 RemoveView(_currentPoint);
                 return;
             }
+            if(_currentPoint.Parent == null) AddView(_currentPoint);
 
             var currentX = CalculateX(240, left, right);
             var currentY = Height / 2;
@@ -253,7 +255,7 @@ namespace CircularGraph
 
         private int CalculateX(int degree, int left, int right)
         {
-            return (int)(((float)degree / (left + right)) * Width);
+            return (int)(((float)(degree - left) / (right - left)) * Width);
         }
 
         protected override void OnDraw(Canvas canvas)

@@ -38,5 +38,25 @@ namespace Quadarix.Tests.Libraries
             Assert.Contains("toast: DeltaX: 150", _host.Run("touch graph move 250 30"));
             Assert.Contains("drawn: 0 10 20 30 40 248 278 308", _host.Run("screen"));
         }
+
+        [Fact]
+        public void MarkerAt240DegreesFollowsTheCentre()
+        {
+            // Centre 278 spans 218..338: 240 lies 22 of 120 degrees in, at x 88.
+            _host.Run("touch graph down 400 30");
+            _host.Run("touch graph move 250 30");
+            Assert.Contains("CirclePoint at 88,150", _host.Run("screen"));
+        }
+
+        [Fact]
+        public void MarkerComesBackWhen240IsInRangeAgain()
+        {
+            _host.Run("touch graph down 470 30");
+            _host.Run("touch graph move 200 30");
+            Assert.DoesNotContain("CirclePoint", _host.Run("screen"));
+            _host.Run("touch graph down 200 30");
+            _host.Run("touch graph move 470 30");
+            Assert.Contains("CirclePoint at 240,150", _host.Run("screen"));
+        }
     }
 }
