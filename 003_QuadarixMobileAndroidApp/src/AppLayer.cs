@@ -98,7 +98,11 @@ namespace Quadarix.Mobile.AndroidApp
             wrapper.Count++;
 
             if (_activity == null || _activity.IsFinishing)
+            {
+                _timer?.Dispose();
+                _timer = null;
                 return;
+            }
 
             _activity.RunOnUiThread(() =>
                 {
@@ -126,6 +130,12 @@ namespace Quadarix.Mobile.AndroidApp
                         {
                             _indeterminantDialog.Progress = wrapper.Count;
                         }
+                    }
+                    else
+                    {
+                        // The countdown dialog is gone, so its timer stops too.
+                        _timer?.Dispose();
+                        _timer = null;
                     }
                 }
             );

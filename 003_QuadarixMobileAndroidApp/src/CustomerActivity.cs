@@ -171,7 +171,7 @@ namespace Quadarix.Mobile.AndroidApp
 
             // Not on a controller network, so search for the controller, allowing the discovery
             // call a limit of 5.
-            if (!AppData.Instance.AppLogic.IsConnectedToQuadarix(wifinetwork))
+            if (wifinetwork != null && !AppData.Instance.AppLogic.IsConnectedToQuadarix(wifinetwork))
             {
                 AppData.Instance.AppLayer.ShowProgressDialog("Searching for QuadaRix Device",  false);
                 _deviceDiscovery.StartDiscovering(5);

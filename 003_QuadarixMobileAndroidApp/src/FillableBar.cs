@@ -99,11 +99,11 @@ namespace Quadarix.Mobile.AndroidApp
             using (var fillPaint = GeneratePaint(Paint.Style.Fill, FillColor))
             {
                 // The fill is inset by the stroke width on every side so it sits inside the
-                // outline; at level 0 its right edge falls left of its left edge.
+                // outline; a level too small for the inset keeps the right edge at the left edge.
                 canvas.DrawRect(
                     startX + BatteryOutlineStrokeWidth,
                     startY + BatteryOutlineStrokeWidth,
-                    startX + batteryLevel - BatteryOutlineStrokeWidth,
+                    startX + System.Math.Max(batteryLevel - BatteryOutlineStrokeWidth, BatteryOutlineStrokeWidth),
                     stopY - BatteryOutlineStrokeWidth,
                     fillPaint);
             }

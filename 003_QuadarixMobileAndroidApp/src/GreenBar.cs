@@ -93,9 +93,9 @@ namespace Quadarix.Mobile.AndroidApp
             _labels[7].Text = "16h";
             _labels[8].Text = "18h";
             // Hours mode uses eleven labels at 2h steps, 2h to 22h, and hides only the twelfth.
-            // Labels hidden by an earlier gallons call stay hidden in this path, because nothing
-            // makes them visible again.
+            // Labels hidden by an earlier gallons call are shown again.
             _labels[11].Visibility = ViewStates.Gone;
+            _labels[10].Visibility = _labels[9].Visibility = ViewStates.Visible;
             _labels[10].Text = "22h";
             _labels[9].Text = "20h";
         }

@@ -14,6 +14,7 @@ namespace Quadarix.Mobile.AndroidApp
         Timer _timer;
         bool _isLongPress;
         int _holdingCount;
+        readonly int initialInterval;
         readonly int normalInterval;
 
         Action<View, int> intervalClickListener;
@@ -29,14 +30,15 @@ namespace Quadarix.Mobile.AndroidApp
             if (initialInterval < 0 || normalInterval < 0) {
                 throw new Java.Lang.IllegalArgumentException ("negative interval");
             }
+            this.initialInterval = initialInterval;
             this.normalInterval = normalInterval;
             intervalClickListener = clickListener;
 
             intervalCancelListener = cancelListener;
             this.initialClickListener = initialClickListener;
 
-            // The timer starts off and is switched on by each press. Its period stays
-            // initialInterval, since normalInterval is stored but not applied to the timer.
+            // The timer starts off and is switched on by each press. Each press starts at
+            // initialInterval; the first tick switches the period to normalInterval.
             _timer = new System.Timers.Timer(initialInterval);
             _timer.AutoReset = true;
             _timer.Enabled = false;
@@ -50,6 +52,8 @@ namespace Quadarix.Mobile.AndroidApp
         void HandleTimerElapsed (object sender, System.Timers.ElapsedEventArgs e)
         {
             Console.WriteLine("handling elapsed");
+            if (_holdingCount == 0)
+                _timer.Interval = normalInterval;
             _isLongPress = true;
             InvokeClickListener ();
             _holdingCount++;
@@ -65,9 +69,11 @@ namespace Quadarix.Mobile.AndroidApp
 
         void InvokeClickListener()
         {
-            if (intervalClickListener != null)
+            // A release on the UI thread can clear downView while a tick runs; that tick is dropped.
+            var view = downView;
+            if (intervalClickListener != null && view != null)
             {
-                intervalClickListener(downView, _holdingCount);
+                intervalClickListener(view, _holdingCount);
             }
         }
 
@@ -86,6 +92,7 @@ namespace Quadarix.Mobile.AndroidApp
                 case MotionEventActions.Down:
                     // Each press restarts the count and long-press flag so one hold does not leak
                     // into the next.
+                    _timer.Interval = initialInterval;
                     _timer.Enabled = true;
                     _isLongPress = false;
                     _holdingCount = 0;

@@ -1195,6 +1195,9 @@ namespace Quadarix.Mobile.AndroidApp
 			// aapt resource value: 0x7f1000b5
 			public const int settings_wifi_modes = 2131755189;
 
+			// aapt resource value: 0x7f1000b6
+			public const int erase_zone = 2131755190;
+
 			private String()
 			{
 			}

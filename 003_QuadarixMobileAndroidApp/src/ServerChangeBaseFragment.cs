@@ -183,7 +183,7 @@ namespace Quadarix.Mobile.AndroidApp
                         }
                     });
                 }
-                RefreshMenu();
+                Activity?.RunOnUiThread(RefreshMenu);
             });
         }
 

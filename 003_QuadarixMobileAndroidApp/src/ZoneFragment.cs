@@ -310,9 +310,8 @@ namespace Quadarix.Mobile.AndroidApp
 					GetString(Resource.String.button_ok), GetString(Resource.String.button_cancel), 
 					() => { if(_parent != null) { _parent.Recall(); } }, null, true );
 			} else if (item.ItemId == Resource.Id.erase) {
-				// The erase prompt reuses the recall title string.
 				AppData.Instance.AppLayer.ShowPromptWithTwoOptions (
-					GetString(Resource.String.recall_point), GetString(Resource.String.erase_zone_description),
+					GetString(Resource.String.erase_zone), GetString(Resource.String.erase_zone_description),
 					GetString(Resource.String.button_ok), GetString(Resource.String.button_cancel), 
 					() => { if(_parent != null) { _parent.Erase(); } }, null, true );
 			} else if (item.ItemId == Resource.Id.calibrate) {
