@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace Quadarix.Mobile.HttpClient
 {
@@ -8,11 +9,10 @@ namespace Quadarix.Mobile.HttpClient
 
         public string PostBody()
         {
-            // Date uses the phone's current culture short-date format, so its text depends on
-            // locale settings.
+            // Date uses the invariant short-date format (MM/dd/yyyy), whatever the phone's locale.
             return Parser.GetPostDictionary(
                 "Server", Server.ToString(), 
-                "Date", DateTime.Now.ToString("d"),
+                "Date", DateTime.Now.ToString("d", CultureInfo.InvariantCulture),
                 "Time", Parser.GetTimeFormatted(DateTime.Now));
         }
 

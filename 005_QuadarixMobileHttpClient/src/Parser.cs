@@ -2,6 +2,7 @@ using QuadaRix.Mobile.Logger;
 using Quadarix.Mobile.ViewModels;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 
@@ -39,9 +40,8 @@ namespace Quadarix.Mobile.HttpClient
                     throw new ParserException(response, "Match count is not 1");
                 }
 
-                // Only bare "<div>" tags are stripped, so a div with attributes keeps its opening
-                // tag in the first key.
-                string[] keyValuePairs = firstMatch[0].Value.Replace("<div>", string.Empty).Replace("</div>", string.Empty).Split('|');
+                // Only the text between the div tags is split, whatever attributes the div carries.
+                string[] keyValuePairs = firstMatch[0].Groups["tegData"].Value.Split('|');
                 Dictionary<string, string> dictonary = new Dictionary<string, string>();
                 for (int i = 0; i < keyValuePairs.Length; i++)
                 {
@@ -170,7 +170,7 @@ namespace Quadarix.Mobile.HttpClient
 
         public static string GetTimeFormatted(DateTime value)
         {
-            return value.ToString("HH:mm");
+            return value.ToString("HH:mm", CultureInfo.InvariantCulture);
         }
 
         public static string FormatRuntimeMinutes(int minutes)

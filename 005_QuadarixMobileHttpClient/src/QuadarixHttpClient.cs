@@ -22,8 +22,7 @@ namespace Quadarix.Mobile.HttpClient {
         public const int DELAY_LENGTH_LONG = 6;
 
         /// <summary>
-        /// Optional: the progress calls below check it for null before use, though LoadDashboard
-        /// calls it without a check.
+        /// Optional: the progress calls below check it for null before use.
         /// </summary>
         private IProgress _progress;
 
@@ -77,7 +76,9 @@ namespace Quadarix.Mobile.HttpClient {
             // session has been exited.
             if (zonePosition.Status == ZonePositionStatus.ProgrammingMode) {
                 await ExitProgramming(zoneId);
-                _progress.ShowProgressDialog(loadingText, false);
+                if (_progress != null) {
+                    _progress.ShowProgressDialog(loadingText, false);
+                }
             }
             await Post(new DashboardRequest() { Server = serverId }, 0, true);
             DashboardResponse getDashboardResponse = await Get<DashboardResponse>();
@@ -102,10 +103,9 @@ namespace Quadarix.Mobile.HttpClient {
 
             if (otherServers != null) {
                 for (int i = 0; i < otherServers.Length; i++) {
-                    // The comparison uses the loop index and not otherServers[i], so skipping the
-                    // current server assumes that index i holds server i, as it does when
-                    // firstTime built the array.
-                    if(i != serverId) {
+                    // The current server was read above, so it is skipped wherever it sits in the
+                    // list.
+                    if(otherServers[i] != serverId) {
                         List<SprinklerHealthEvent> otherEvents = await GetServerSprinklerHealths(otherServers[i]);
                         model.SprinklerEvents.AddRange(otherEvents);
 
@@ -403,8 +403,8 @@ namespace Quadarix.Mobile.HttpClient {
         }
 
         /// <summary>
-        /// Unlike SetRevolutions, the result is not compared with mins, and the zone selected
-        /// afterwards is the edited zone rather than currentZone.
+        /// Unlike SetRevolutions, the result is not compared with mins; currentZone is selected
+        /// again afterwards.
         /// </summary>
         public async Task<SetRevolutionsResult> SetDuration(int server, int zone, int mins, int currentZone) {
             await ExitZoneIfNeccesary();
@@ -424,7 +424,7 @@ namespace Quadarix.Mobile.HttpClient {
                 Revolutions = validate.Revolutions,
                 RunTime = validate.RunTime
             };
-            await Post(new ZoneActionRequest() { Zone = zone }, 0, true);
+            await Post(new ZoneActionRequest() { Zone = currentZone }, 0, true);
             return new SetRevolutionsResult() { SprinklerInformation = sprinkler, OverallRunTime = schedule.RunTime };
         }
 

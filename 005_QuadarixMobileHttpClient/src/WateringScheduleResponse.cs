@@ -32,8 +32,9 @@ namespace Quadarix.Mobile.HttpClient
             {
                 throw new ArgumentOutOfRangeException("Invalid minute");
             }
-            // DateTime.Now is read three times, so around midnight the parts can disagree.
-            return new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, hour, minute, 0);
+            // DateTime.Now is read once, so the parts all come from the same day.
+            DateTime now = DateTime.Now;
+            return new DateTime(now.Year, now.Month, now.Day, hour, minute, 0);
         }
 
         void IGetResponse.Parse(Dictionary<string, string> dictionary)

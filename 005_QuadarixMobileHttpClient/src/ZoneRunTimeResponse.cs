@@ -1,6 +1,7 @@
 using Quadarix.Mobile.ViewModels;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Quadarix.Mobile.HttpClient
 {
@@ -13,7 +14,8 @@ namespace Quadarix.Mobile.HttpClient
         public TimeSpan RunTime { get; set; }
 
         /// <summary>
-        /// Every key is optional; Inches uses float.Parse with the current culture.
+        /// Every key is optional; Inches is read with the invariant culture, as the device writes a
+        /// dot decimal.
         /// </summary>
         void IGetResponse.Parse(Dictionary<string, string> dictionary)
         {
@@ -27,7 +29,7 @@ namespace Quadarix.Mobile.HttpClient
             }
             if (dictionary.ContainsKey("Inches"))
             {
-                Inches = float.Parse(dictionary.GetValueFromDictionaryLog("Inches"));
+                Inches = float.Parse(dictionary.GetValueFromDictionaryLog("Inches"), CultureInfo.InvariantCulture);
             }
             if (dictionary.ContainsKey("Sensors"))
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Quadarix.Mobile.HttpClient;
 using Quadarix.Mobile.ViewModels;
 using Xunit;
@@ -22,6 +23,23 @@ namespace Quadarix.Tests.HttpClient
             Assert.Equal(2, dict.Count);
             Assert.Equal("1", dict["Server"]);
             Assert.Equal("06:30", dict["Start"]);
+            Assert.Equal("1", Parser.Parse("<div class=\"reply\">Server:1|</div>")["Server"]);
+        }
+
+        [Fact]
+        public void DeviceFormatsHoldUnderADanishPhone()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("da-DK");
+            try
+            {
+                Assert.Equal(0.25f, Read<ZoneRunTimeResponse>("<div>Inches:0.25|</div>").Inches);
+                Assert.Matches(@"^Server:0\|Date:\d\d/\d\d/\d{4}\|Time:\d\d:\d\d\|$", new DashboardRequest().PostBody());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Theory]

@@ -23,6 +23,17 @@ namespace Quadarix.Tests.HttpClient
         }
 
         [Fact]
+        public async Task DashboardOfGivenServersLeavesProgrammingWithoutAProgress()
+        {
+            State.Status = ZonePositionStatus.ProgrammingMode;
+
+            DashboardViewModel model = await Client.LoadDashboard(false, 1, new[] { 0, 2 }, 1, "loading");
+
+            Assert.Equal(new[] { 80, 120, 35 }, model.ServerWateringInfos.Select(x => x.GallonsUsed));
+            Assert.Equal((1, 1, ZonePositionStatus.Ready), (State.Server, State.Zone, State.CurrentStatus));
+        }
+
+        [Fact]
         public async Task LoadServersReadsEachServerWithItsSensorOption()
         {
             ServersViewModel model = await Client.LoadServers(2);
