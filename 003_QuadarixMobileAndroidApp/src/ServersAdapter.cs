@@ -57,12 +57,11 @@ namespace Quadarix.Mobile.AndroidApp
             EquallySpacedGrid bottomView = row.FindViewById<EquallySpacedGrid>(Resource.Id.bottom);
             List<View> topChildren = new List<View>();
             List<View> bottomChildren = new List<View>();
-            // This assumes GetZones holds at least MaxZones items, because ElementAt throws when
-            // there are fewer.
+            // A server with fewer than MaxZones zones shows the missing ones as None.
             for (int i = 0; i < data.ElementAt(position).MaxZones; i++)
             {
                 Android.Graphics.Color color = position == _current ? activity.Resources.GetColor(Resource.Color.text_selected_background) : activity.Resources.GetColor(Resource.Color.text_main);
-                bottomChildren.Add(ViewUtils.GenerateTextView(activity, ZoneUtil.GetDisplay(data.ElementAt(position).GetZones().ElementAt(i)), color));
+                bottomChildren.Add(ViewUtils.GenerateTextView(activity, ZoneUtil.GetDisplay(data.ElementAt(position).GetZones().ElementAtOrDefault(i)), color));
                 topChildren.Add(ViewUtils.GenerateTextView(activity, (i+1).ToString(), color));
             }
 

@@ -219,8 +219,8 @@ namespace Quadarix.Mobile.AndroidApp
                 zones[i].Adapter = adapter2;
             }
 
-            // Editing fills the controls from the server, which must hold at least eight zones; a
-            // new server starts on flow meter 1.
+            // Editing fills the controls from the server, zones it lacks as None; a new server
+            // starts on flow meter 1.
             if (server != null)
             {
                 // Only flows 1 and 2 check a button; any other value leaves both clear, and saving
@@ -232,7 +232,7 @@ namespace Quadarix.Mobile.AndroidApp
 
                 for (var i = 0; i < zones.Length; i++)
                 {
-                    zones[i].SetSelection(server.Zones[i].GetValue());
+                    zones[i].SetSelection(server.Zones.ElementAtOrDefault(i).GetValue());
                 }
             }
             else

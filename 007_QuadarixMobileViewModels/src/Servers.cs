@@ -41,8 +41,8 @@ namespace Quadarix.Mobile.ViewModels
         }
 
         /// <summary>
-        /// Always reads the first eight zones, so a non-empty Zones array shorter than 8 throws.
-        /// Each zone adds two characters, and unknown values add nothing.
+        /// Reads every zone the server has. Each zone adds two characters, and unknown values add
+        /// nothing.
         /// </summary>
         public string Right
         {
@@ -53,7 +53,7 @@ namespace Quadarix.Mobile.ViewModels
                     return string.Empty;
                 }
                 var builder = new StringBuilder();
-                for(int i = 0; i < 8; ++i)
+                for(int i = 0; i < Zones.Length; ++i)
                 {
                     if(Zones[i] == Zone.None)
                     {

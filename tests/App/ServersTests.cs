@@ -27,6 +27,17 @@ namespace Quadarix.Tests.App
         }
 
         [Fact]
+        public void AServerWithFewerThanEightZonesIsListedAndEdited()
+        {
+            State.Servers[2].Zones = "1000";
+            OpenServers();
+            Assert.Contains("2: Server 3 | Flow meter: 0 | Address: 13 | Sensor: None | 1 | 2 | 3 | 4 | 5 | 6 | 7 | 8 | S |", Host.Run("screen"));
+            var dialog = Host.Run("item lstServerList 2");
+            Assert.Contains("spnOption1 Spinner = Sprinkler", dialog);
+            Assert.Contains("spnOption8 Spinner = None", dialog);
+        }
+
+        [Fact]
         public void AServerIsAddedOnlyWithAnAddress()
         {
             OpenServers();
