@@ -59,7 +59,6 @@ namespace WifiPicker
 			_activity = activity;
 			_callback = callback;
 			_scanListener = new WifiScanListener();
-			_scanListener.ScanResultsUpdated += HandleScanResultsUpdated;
 			_wifiChangeListener = new WifiChangeListener();
 			_wifiManager = (WifiManager)_activity.GetSystemService(Context.WifiService);
 			_titleResource = titleResource;
@@ -68,11 +67,15 @@ namespace WifiPicker
 		}
 
 		/// <summary>
-		/// Each scan registers the receiver once, so it is removed on the first broadcast; a later
-		/// ShowWifiPicker registers it again.
+		/// Each scan registers the receiver and subscribes this handler once, so both are undone on
+		/// the first broadcast; a later ShowWifiPicker does both again.
 		/// </summary>
 		private void HandleScanResultsUpdated(object sender, EventArgs e)
 		{
+			// After Dispose there is no activity, and late results are dropped.
+			if (_activity == null)
+				return;
+
 			_activity.UnregisterReceiver(_scanListener);
 			_scanListener.ScanResultsUpdated -= HandleScanResultsUpdated;
 
@@ -102,6 +105,7 @@ namespace WifiPicker
 			// The dialog is shown first so that SetListItems has a dialog to fill when scan
 			// results arrive.
 			ShowSingleChoiceDialog(_activity);
+			_scanListener.ScanResultsUpdated += HandleScanResultsUpdated;
 			_activity.RegisterReceiver(_scanListener, new IntentFilter(WifiManager.ScanResultsAvailableAction));
 			_wifiManager.StartScan();
 		}
@@ -169,6 +173,8 @@ namespace WifiPicker
 			// If we're already connected to this SSID then return success.
 			if (IsConnectedToNetwork(_currentSsid))
 			{
+				if (_wifiPickerDialog != null && _wifiPickerDialog.IsShowing)
+					_wifiPickerDialog.Dismiss();
 				InvokeSuccessCallback(new WifiResult { Status = WifiResultStatus.Success, Ssid = _currentSsid, Password = _currentPassword });
 				return;
 			}
@@ -180,12 +186,15 @@ namespace WifiPicker
 			_wifiChangeListener.WifiChanged += HandleWifiChange;
 
 			// WifiConfiguration wants SSID and pre-shared key wrapped in double quotes, for
-			// example MyNet becomes "MyNet".
+			// example MyNet becomes "MyNet". Without a password the network is joined as an open
+			// one, with no key.
 			WifiConfiguration wifiConfig = new WifiConfiguration
 			{
 				Ssid = string.Format("\"{0}\"", _currentSsid),
-				PreSharedKey = string.Format("\"{0}\"", _currentPassword)
+				PreSharedKey = string.IsNullOrWhiteSpace(_currentPassword) ? null : string.Format("\"{0}\"", _currentPassword)
 			};
+			if (wifiConfig.PreSharedKey == null)
+				wifiConfig.AllowedKeyManagement.Set((int)KeyManagementType.None);
 
 			int networkId = _wifiManager.AddNetwork(wifiConfig);
 			// Passing true disables the other configured networks so the device moves to this one.
@@ -193,13 +202,17 @@ namespace WifiPicker
 		}
 
 		/// <summary>
-		/// Only the first network state broadcast is used; the receiver is then removed, so a
-		/// disconnect reported first ends the attempt as FailedUnknown.
+		/// Only the first network state broadcast after the current one is used; the receiver is
+		/// then removed, so a disconnect reported first ends the attempt as FailedUnknown.
 		/// </summary>
 		private void HandleWifiChange(object sender, WifiChangeResult e)
 		{
 			if (_activity == null || _wifiChangeListener == null)
 				return; 
+
+			// The current state, which registering delivers at once, is not this join's end.
+			if (_wifiChangeListener.IsInitialStickyBroadcast)
+				return;
 
 			_activity.UnregisterReceiver(_wifiChangeListener);
 			_wifiChangeListener.WifiChanged -= HandleWifiChange;
@@ -225,12 +238,12 @@ namespace WifiPicker
 		}
 
 		/// <summary>
-		/// Case-insensitive substring match against the quoted SSID, so "Net" also matches a
-		/// connection to "MyNet".
+		/// Case-insensitive match of the whole SSID, with or without the double quotes it is
+		/// reported in, so "Net" does not match a connection to "MyNet".
 		/// </summary>
 		public bool IsConnectedToNetwork(string ssid)
 		{
-			return _wifiManager.ConnectionInfo.SSID.ToLower().IndexOf(ssid.ToLower()) >= 0;
+			return _wifiManager.ConnectionInfo.SSID.Trim('"').ToLower() == ssid.ToLower();
 		}
 
 		public static void ShowWifiSettings(Activity activity)

@@ -64,8 +64,9 @@ namespace WifiPicker
 
 		void HandlePasswordSubmit(object sender, EventArgs e)
 		{
-			// Blank input shows a toast and keeps the password screen open.
-			if (string.IsNullOrWhiteSpace(_passwordEdit.Text))
+			// Blank input shows a toast and keeps the password screen open, unless the network is
+			// open: its capabilities name no WEP, PSK, EAP or SAE security.
+			if (string.IsNullOrWhiteSpace(_passwordEdit.Text) && new[] { "WEP", "PSK", "EAP", "SAE" }.Any(x => _currentScanResult.Capabilities.Contains(x)))
 			{
 				Toast.MakeText(Context, _noPasswordEnteredResource, ToastLength.Short).Show();
 				return;

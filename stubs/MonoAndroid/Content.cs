@@ -54,11 +54,14 @@ namespace Android.Content
 
         public void StartActivity(Type type) => StartActivity(new Intent(this, type));
 
+        /// <summary>
+        /// The Wi-Fi network state is sticky, as on Android: its receiver gets the current one too.
+        /// </summary>
         public Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)
         {
             lock (Device.Receivers)
                 Device.Receivers.Add((receiver, filter, this));
-            return null;
+            return filter.Action == Android.Net.Wifi.WifiManager.NetworkStateChangedAction ? Device.Sticky(receiver, this, Device.NetworkState()) : null;
         }
 
         public void UnregisterReceiver(BroadcastReceiver receiver)
@@ -145,6 +148,9 @@ namespace Android.Content
     public abstract class BroadcastReceiver : Java.Lang.Object
     {
         public abstract void OnReceive(Context context, Intent intent);
+
+        /// <summary>True while OnReceive handles the current value of a sticky broadcast.</summary>
+        public bool IsInitialStickyBroadcast { get; internal set; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]

@@ -40,6 +40,8 @@ namespace MonoAndroid
         public List<string> Scan { get; set; } = new List<string>();
         /// <summary>Networks that take only this password; the others take any.</summary>
         public Dictionary<string, string> Passwords { get; set; } = new Dictionary<string, string>();
+        /// <summary>Open networks: joined only without a key, their scan results name no security.</summary>
+        public List<string> Open { get; set; } = new List<string>();
         /// <summary>Whether the phone has a working network connection.</summary>
         public bool Connected { get; set; } = true;
         /// <summary>Services NSD discovery finds while the phone is on Wi-Fi.</summary>
@@ -293,10 +295,34 @@ namespace MonoAndroid
 
         internal static void NetworkChanged()
         {
+            Broadcast(NetworkState());
+            Broadcast(new Intent("android.net.conn.CONNECTIVITY_CHANGE"));
+        }
+
+        /// <summary>The sticky Wi-Fi network state: connected or not.</summary>
+        internal static Intent NetworkState()
+        {
             var state = new Intent(WifiManager.NetworkStateChangedAction);
             state.Extras[WifiManager.ExtraNetworkInfo] = new NetworkInfo(Phone.Ssid != null);
-            Broadcast(state);
-            Broadcast(new Intent("android.net.conn.CONNECTIVITY_CHANGE"));
+            return state;
+        }
+
+        /// <summary>
+        /// Like Android, a receiver just registered for a sticky broadcast gets its current value
+        /// once the current UI work is done (if still registered), marked as the initial one.
+        /// </summary>
+        internal static Intent Sticky(BroadcastReceiver receiver, Context context, Intent intent)
+        {
+            Post(() =>
+            {
+                lock (Receivers)
+                    if (!Receivers.Any(r => r.Receiver == receiver))
+                        return;
+                receiver.IsInitialStickyBroadcast = true;
+                try { receiver.OnReceive(context, intent); }
+                finally { receiver.IsInitialStickyBroadcast = false; }
+            });
+            return intent;
         }
 
         /// <summary>
@@ -312,12 +338,12 @@ namespace MonoAndroid
 
         /// <summary>
         /// An app asked to join a configured network: it works when the network is in range and
-        /// the password fits; otherwise the phone is left off Wi-Fi.
+        /// the password fits (none for an open network); otherwise the phone is left off Wi-Fi.
         /// </summary>
         internal static void JoinWifi(string ssid, string password)
         {
             string needed;
-            var ok = Phone.WifiEnabled && Phone.Scan.Contains(ssid) && (!Phone.Passwords.TryGetValue(ssid, out needed) || needed == password);
+            var ok = Phone.WifiEnabled && Phone.Scan.Contains(ssid) && (Phone.Open.Contains(ssid) ? password == null : !Phone.Passwords.TryGetValue(ssid, out needed) || needed == password);
             Phone.Ssid = ok ? ssid : null;
             Print((ok ? "wifi: joined " : "wifi: could not join ") + ssid);
             NetworkChanged();

@@ -42,12 +42,20 @@ namespace Android.Net.Wifi
     public class ScanResult : Java.Lang.Object
     {
         public string Ssid { get; set; }
+        /// <summary>The security the network asks for, e.g. "[WPA2-PSK-CCMP][ESS]"; open: "[ESS]".</summary>
+        public string Capabilities { get; set; }
+    }
+
+    public enum KeyManagementType
+    {
+        None = 0,
     }
 
     public class WifiConfiguration : Java.Lang.Object
     {
         public string Ssid { get; set; }
         public string PreSharedKey { get; set; }
+        public Java.Util.BitSet AllowedKeyManagement { get; } = new Java.Util.BitSet();
     }
 
     public class WifiInfo : Java.Lang.Object
@@ -75,7 +83,7 @@ namespace Android.Net.Wifi
         /// <summary>The SSID in quotes, as Android gives it, or "&lt;unknown ssid&gt;".</summary>
         public WifiInfo ConnectionInfo => new WifiInfo(Phone.Ssid == null ? "<unknown ssid>" : "\"" + Phone.Ssid + "\"");
 
-        public IList<ScanResult> ScanResults => (Phone.WifiEnabled ? Phone.Scan : new List<string>()).Select(s => new ScanResult { Ssid = s }).ToList();
+        public IList<ScanResult> ScanResults => (Phone.WifiEnabled ? Phone.Scan : new List<string>()).Select(s => new ScanResult { Ssid = s, Capabilities = Phone.Open.Contains(s) ? "[ESS]" : "[WPA2-PSK-CCMP][ESS]" }).ToList();
 
         public bool SetWifiEnabled(bool enabled)
         {

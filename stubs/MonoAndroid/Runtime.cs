@@ -83,6 +83,16 @@ namespace Java.Text
     public abstract class NumberFormat : Java.Lang.Object { }
 }
 
+namespace Java.Util
+{
+    public class BitSet : Java.Lang.Object
+    {
+        readonly HashSet<int> _set = new HashSet<int>();
+
+        public void Set(int bitIndex) => _set.Add(bitIndex);
+    }
+}
+
 namespace Java.Util.Concurrent.Atomic
 {
     /// <summary>Only named by a using directive.</summary>

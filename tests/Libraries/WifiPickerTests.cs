@@ -11,7 +11,7 @@ namespace Quadarix.Tests.Libraries
     [Collection("Host")]
     public class WifiPickerTests : IDisposable
     {
-        readonly Host _host = new Host(new Phone { Ssid = "HomeNet", Scan = { "HomeNet", "Cafe" }, Passwords = { ["Cafe"] = "latte" } });
+        readonly Host _host = new Host(new Phone { Ssid = "HomeNet", Scan = { "HomeNet", "Cafe", "Library" }, Passwords = { ["Cafe"] = "latte" }, Open = { "Library" } });
 
         public WifiPickerTests()
         {
@@ -43,6 +43,21 @@ namespace Quadarix.Tests.Libraries
         }
 
         [Fact]
+        public void TheCurrentNetworkClosesThePickerAndAnOpenOneNeedsNoPassword()
+        {
+            _host.Run("click pick");
+            _host.Run("item wifi_picker_list 0");
+            _host.Run("text wifi_dialog_password_edit any");
+            Assert.Contains("dialog dismissed", _host.Run("click wifi_dialog_password_submit"));
+            Assert.Contains("result TextView \"Success: HomeNet\"", _host.Run("screen"));
+
+            _host.Run("click pick");
+            _host.Run("item wifi_picker_list 2");
+            Assert.Contains("wifi: joined Library", _host.Run("click wifi_dialog_password_submit"));
+            Assert.Contains("result TextView \"Success: Library\"", _host.Run("screen"));
+        }
+
+        [Fact]
         public void WrongPasswordFails()
         {
             Assert.Contains("wifi: could not join Cafe", PickCafe("espresso"));
@@ -69,6 +84,11 @@ namespace Quadarix.Tests.Libraries
             var output = _host.Run("click pick");
             Assert.Contains("wifi: on", output);
             Assert.Contains("dialog: \"Choose a Wi-Fi network\"", output);
+            // Joined from no network: the state registering delivers is not the join's end.
+            _host.Run("item wifi_picker_list 1");
+            _host.Run("text wifi_dialog_password_edit latte");
+            _host.Run("click wifi_dialog_password_submit");
+            Assert.Contains("result TextView \"Success: Cafe\"", _host.Run("screen"));
         }
     }
 }
