@@ -162,8 +162,10 @@ namespace Quadarix.Mobile.Core
         public async Task SubmitManualChange(ManualViewModel model, ManualRun runMode)
         {
             // The controller must be on the model's zone before the run is submitted; this is a
-            // no-op when it already is.
+            // no-op when it already is. A failed switch leaves CurrentZone as it was and stops here.
             await ChangeZone(model.Zone);
+            if (CurrentZone != model.Zone)
+                return;
 
             Logger.Debug("Submitting manual change");
             ZonePositionResponse response = null;

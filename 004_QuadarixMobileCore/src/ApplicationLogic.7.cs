@@ -61,13 +61,13 @@ namespace Quadarix.Mobile.Core
         public async Task ClearErrorAndExit()
         {
             ZonePositionResponse response = null;
-            await HttpHelper.ExecuteRequestAsync(async () =>
+            if (await HttpHelper.ExecuteRequestAsync(async () =>
             {
                 response = await _httpClient.ClearErrorAndExit(CurrentServer, CurrentZone);
-            }, _appLayer, _appLayer.GetTranslation("clearing_zone_error"));
-
-            _appNav.ClearErrorSuccess(CurrentZone, CURRENT_POSITION);
-            
+            }, _appLayer, _appLayer.GetTranslation("clearing_zone_error")))
+            {
+                _appNav.ClearErrorSuccess(CurrentZone, CURRENT_POSITION);
+            }
         }
 
         private void RefreshZoneStatus(Action<ZonePositionResponse> invokeAction)

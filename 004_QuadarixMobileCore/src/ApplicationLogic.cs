@@ -61,7 +61,7 @@ namespace Quadarix.Mobile.Core
         {
             // The match ignores case and looks for the text anywhere in the network name. A null
             // name is not a match.
-            return name != null && name.ToLower().Contains("quadarix");
+            return name != null && name.ToLowerInvariant().Contains("quadarix");
         }
 
         public bool IsInValidRolloverState(string ssid)
@@ -336,17 +336,17 @@ namespace Quadarix.Mobile.Core
 
         public void StartAdvancing()
         {
-            // The task is created cold and started by the processing queue. The queue serialises
-            // it with the other positioning requests. A failed request clears everything still
-            // queued.
-            var advanceTask = new Task(async () =>
+            // The task is created cold and started by the processing queue. It waits for its
+            // request, so the queue serialises it with the other positioning requests. A failed
+            // request clears everything still queued.
+            var advanceTask = new Task(() => Task.Run(async () =>
                 {
                     Logger.Debug("Starting to advance");
                     if (!await HttpHelper.ExecuteRequestAsync(async () => await _httpClient.StartAdvancing(CurrentZone), _appLayer, null, false, true, null))
                     {
                         _zoneManager.Clear();
                     }
-                });
+                }).Wait());
 
             _zoneManager.AddRequest(advanceTask);
         }
@@ -355,7 +355,7 @@ namespace Quadarix.Mobile.Core
         {
             // This is queued again each time the queue reports DoneProcessing, so positioning is
             // polled until a request fails and clears the queue.
-            var checkTask = new Task(async () =>
+            var checkTask = new Task(() => Task.Run(async () =>
                 {
                     Logger.Debug("About to check positioning");
                     ZonePositionResponse response = null;
@@ -370,7 +370,7 @@ namespace Quadarix.Mobile.Core
                     {
                         _zoneManager.Clear();
                     }
-                });
+                }).Wait());
 
             _zoneManager.AddRequest(checkTask);
         }
@@ -408,13 +408,13 @@ namespace Quadarix.Mobile.Core
             if (inches <= 0)
                 return false;
 
-            var setPointDistanceTask = new Task(async () =>
+            var setPointDistanceTask = new Task(() => Task.Run(async () =>
                 {
                     if (!await HttpHelper.ExecuteRequestAsync(async () => await _httpClient.SetPointDistance(pointId, inches), _appLayer, null, false, true, null))
                     {
                         _zoneManager.Clear();
                     }
-                });
+                }).Wait());
 
             // The return value comes from the queue. It is false when the queue refuses the
             // request, even though the distance was valid.
@@ -423,14 +423,14 @@ namespace Quadarix.Mobile.Core
 
         public void StartRotating()
         {
-            var rotateTask = new Task(async () =>
+            var rotateTask = new Task(() => Task.Run(async () =>
             {
                 Logger.Debug("Start Rotating");
                 if (!await HttpHelper.ExecuteRequestAsync(async () => await _httpClient.StartRotating(CurrentZone), _appLayer, null, false, true, null))
                 {
                     _zoneManager.Clear();
                 }
-            });
+            }).Wait());
 
             _zoneManager.AddRequest(rotateTask);
         }
@@ -533,7 +533,7 @@ namespace Quadarix.Mobile.Core
         {
             // Errors are checked before the delay. An error response never triggers the wait and
             // only reaches deliverCompleted when actionOnError is set.
-            if (response.Status.IsError())
+            if (response != null && response.Status.IsError())
             {
                 Logger.Debug("response is error");
                 ShowZoneErrorIfPresent(response);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
+using System.Threading;
 using System.Threading.Tasks;
 using QuadaRix.Mobile.Logger;
 using QuadarixClient = Quadarix.Mobile.HttpClient;
@@ -9,7 +10,8 @@ namespace Quadarix.Mobile.Core
 {
     public static class HttpHelper
     {
-        private static int _retryCount;
+        // Each request and its retries count in their own flow, so other requests don't share it.
+        private static readonly AsyncLocal<int> _retryCount = new AsyncLocal<int>();
 
         /// <summary>
         /// App-wide handler for an unknown token, used when a call passes no onUnknownResponse.
@@ -40,9 +42,6 @@ namespace Quadarix.Mobile.Core
                 }
                 catch (WebException webException)
                 {
-                    // The screen lock is taken before the operation, so it is released here when
-                    // the request fails with a WebException.
-                    appLayer.UnlockScreenFromSleeping();
                     appLayer.DismissProgressDialog();
 
                     if (webException.Response != null)
@@ -124,8 +123,7 @@ namespace Quadarix.Mobile.Core
                     }
                     else
                     {
-                        // Retries are used up, so the shared count goes back to zero for the next
-                        // request that times out.
+                        // Retries are used up, so the count goes back to zero.
                         ResetRetryCount();
                         appLayer.DismissProgressDialog();
                         appLayer.ShowUnknownError();
@@ -145,7 +143,13 @@ namespace Quadarix.Mobile.Core
                     {
                         appLayer.ShowUnknownError();
                     }
-                }            
+                }
+                finally
+                {
+                    // The screen lock is taken before the operation, so it is released here however
+                    // the request ends, after any retry has released its own.
+                    appLayer.UnlockScreenFromSleeping();
+                }
 
                 return false;
             }
@@ -161,7 +165,7 @@ namespace Quadarix.Mobile.Core
 
         private static void ResetRetryCount()
         {
-            _retryCount = 0;
+            _retryCount.Value = 0;
         }
 
         /// <summary>
@@ -169,10 +173,11 @@ namespace Quadarix.Mobile.Core
         /// </summary>
         private static bool ShouldRetry()
         {
-            // The count is static, so it is shared by every request. Calls 1 and 2 return true and
-            // call 3 returns false, which allows two retries after the first attempt.
-            _retryCount++;
-            return _retryCount < 3;
+            // The count belongs to this request's flow: a later or concurrent request starts from
+            // zero. Calls 1 and 2 return true and call 3 returns false, which allows two retries
+            // after the first attempt.
+            _retryCount.Value++;
+            return _retryCount.Value < 3;
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Net;
 using System.Threading.Tasks;
 using Quadarix.Mobile.Core;
 using Quadarix.Mobile.HttpClient;
@@ -72,6 +73,34 @@ namespace Quadarix.Tests.Core
             Core.Until(() => _bus.Posts.Length == 1);
             Assert.Equal("112", _bus.Posts[0].Id);
             Assert.Same(saved, _bus.Posts[0].Data[0]);
+        }
+
+        [Fact]
+        public void QueuedPositioningRequestsRunToTheirEndBeforeTheQueueMovesOn()
+        {
+            var logic = Core.Logic(_layer, _bus, out var client);
+            Task advance = null;
+            client.Answers["StartAdvancing"] = args => advance = Task.Delay(200);
+            client.Answers["GetZoneStatus"] = args => Task.Delay(200).ContinueWith(_ => new ZonePositionResponse { Status = ZonePositionStatus.Ready, Angle = 40 });
+            logic.StartAdvancing();
+            Assert.True(advance.IsCompleted);
+            logic.CheckPositioning();
+            Assert.Equal("111", Assert.Single(_bus.Posts).Id);
+        }
+
+        [Fact]
+        public async Task FailedRequestsStopWhatRestsOnThem()
+        {
+            var logic = Core.Logic(_layer, _bus, out var client);
+            client.Answers["ClearErrorAndExit"] = args => throw new WebException("timed out");
+            await logic.ClearErrorAndExit();
+            Assert.Empty(_bus.Posts);
+
+            int submitted = 0;
+            client.Answers["ChangeZoneIfNeccesary"] = args => throw new WebException("timed out");
+            client.Answers["SubmitManualChange"] = args => { submitted++; return null; };
+            await logic.SubmitManualChange(new ManualViewModel { Zone = 1 }, ManualRun.On);
+            Assert.Equal(0, submitted);
         }
 
         [Fact]

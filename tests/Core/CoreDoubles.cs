@@ -21,6 +21,8 @@ namespace Quadarix.Tests.Core
     public class FakeAppLayer : IApplicationLayer
     {
         public bool Network = true;
+        /// <summary>Whether a wake lock is held: a lock replaces the one held, as AppLayer's does.</summary>
+        public bool Awake;
         readonly List<string> _calls = new List<string>();
 
         public string[] Calls { get { lock (_calls) return _calls.ToArray(); } }
@@ -40,8 +42,8 @@ namespace Quadarix.Tests.Core
         public void ShowErrorDialog(string title, string message, string firstText, Action firstAction = null) => Add($"Error {title} {message} {firstText}");
         public void RunOnUiThread(Action actionToInvoke) => actionToInvoke();
         public void OpenBrowser(string url) { }
-        public void LockScreenFromSleeping() { }
-        public void UnlockScreenFromSleeping() { }
+        public void LockScreenFromSleeping() => Awake = true;
+        public void UnlockScreenFromSleeping() => Awake = false;
         public void ShowNotConnectedToQuadarix() => Add("NotConnected");
         public void ShowUnknownError() => Add("UnknownError");
     }
@@ -53,14 +55,15 @@ namespace Quadarix.Tests.Core
         public void Post(string id, object sender, params object[] model) { lock (_posts) _posts.Add((id, model)); }
     }
 
+    /// <summary>Runs each request at once, to its end, as the app's queue does (RunSynchronously).</summary>
     public class FakeQueue : IPclProcessingQueue
     {
         public event EventHandler DoneProcessing;
-        public bool AddRequest(Task task) => true;
+        public bool AddRequest(Task task) { task.RunSynchronously(); return true; }
         public void Clear() { }
     }
 
-    /// <summary>The controller client: each member answers from Answers by name, else null.</summary>
+    /// <summary>The controller client: each member answers from Answers by name (a task as it is), else null.</summary>
     public class FakeClient : DispatchProxy
     {
         public readonly Dictionary<string, Func<object[], object>> Answers = new Dictionary<string, Func<object[], object>>();
@@ -68,6 +71,8 @@ namespace Quadarix.Tests.Core
         protected override object Invoke(MethodInfo method, object[] args)
         {
             var value = Answers.TryGetValue(method.Name, out var answer) ? answer(args) : null;
+            if (value is Task task)
+                return task;
             if (method.ReturnType == typeof(Task))
                 return Task.CompletedTask;
             if (method.ReturnType.IsGenericType && method.ReturnType.GetGenericTypeDefinition() == typeof(Task<>))

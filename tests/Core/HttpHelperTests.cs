@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Threading.Tasks;
 using Quadarix.Mobile.Core;
@@ -92,6 +93,21 @@ namespace Quadarix.Tests.Core
             Assert.False(await HttpHelper.ExecuteRequestAsync(() => { attempts++; throw new TaskCanceledException(); }, _layer, "loading"));
             Assert.Equal(3, attempts);
             Assert.Contains("UnknownError", _layer.Calls);
+        }
+
+        [Fact]
+        public async Task TheWakeLockIsHeldForTheRequestAndReleasedWhateverItsEnd()
+        {
+            bool awake = false;
+            Assert.True(await HttpHelper.ExecuteRequestAsync(async () => awake = _layer.Awake, _layer, "loading"));
+            Assert.True(awake);
+            Assert.False(_layer.Awake);
+
+            Assert.False(await HttpHelper.ExecuteRequestAsync(() => throw new KeyNotFoundException(), _layer, "loading"));
+            Assert.False(_layer.Awake);
+
+            Assert.False(await HttpHelper.ExecuteRequestAsync(() => throw new TaskCanceledException(), _layer, "loading"));
+            Assert.False(_layer.Awake);
         }
     }
 }
