@@ -94,10 +94,12 @@ namespace Quadarix.Mobile.AndroidApp
 
         void HandleTimerCallback(object source, ElapsedEventArgs e)
         {
-            // Activity can be null here if the fragment was detached between ticks.
-            if (_model != null && _parent != null)
+            // The fragment can be detached on the UI thread at any time, so Activity is read once
+            // and _parent is checked again where it is used.
+            var activity = Activity;
+            if (_model != null && _parent != null && activity != null)
             {
-                Activity.RunOnUiThread(() => { _parent.CheckManualStatus(); });
+                activity.RunOnUiThread(() => { if (_parent != null) _parent.CheckManualStatus(); });
             }
         }
 
@@ -153,11 +155,20 @@ namespace Quadarix.Mobile.AndroidApp
 
             Cheeseknife.Reset(this);
 
-            // The timer is created in OnCreate but dropped here. When a view is recreated without
-            // OnCreate, the fragment runs without polling.
+            // The timer is only stopped here and dropped in OnDestroy, its counterpart of
+            // OnCreate, so a view recreated without OnCreate still polls.
             if (_timer != null)
             {
                 _timer.Stop();
+            }
+        }
+
+        public override void OnDestroy()
+        {
+            base.OnDestroy();
+
+            if (_timer != null)
+            {
                 _timer.Elapsed -= HandleTimerCallback;
                 _timer = null;
             }
@@ -194,25 +205,25 @@ namespace Quadarix.Mobile.AndroidApp
         void RadioButtonClicked(object sender, EventArgs e)
         {
             // Start commands go out only when the zone is Off, and Off goes out only when it is
-            // not. Taps that match the current state send nothing, and the next load puts the
-            // radios back as they were.
+            // not. Taps that match the current state, or come before the data has loaded, send
+            // nothing, and the next load puts the radios back as they were.
             if (sender == _flushOn) 
             {
-                if (_model.ZonePositionStatus == ZonePositionStatus.Off)
+                if (_model != null && _model.ZonePositionStatus == ZonePositionStatus.Off)
                 {
                     _parent.SubmitChange(_model, ManualRun.OpenValve);
                 }
             }    
             else if(sender == _isEnabledOn) 
             {
-                if (_model.ZonePositionStatus == ZonePositionStatus.Off)
+                if (_model != null && _model.ZonePositionStatus == ZonePositionStatus.Off)
                 { 
                     _parent.SubmitChange(_model, ManualRun.On);
                 }
             }
             else if (sender == _flushOff || sender == _isEnabledOff) 
             {
-                if (_model.ZonePositionStatus != ZonePositionStatus.Off)
+                if (_model != null && _model.ZonePositionStatus != ZonePositionStatus.Off)
                 {
                     _parent.SubmitChange(_model, ManualRun.Off);
                 }
@@ -264,8 +275,8 @@ namespace Quadarix.Mobile.AndroidApp
 
             _currentZone.Text = string.Format(Application.Context.GetString(Resource.String.manual_currentzone_format), _model.Zone + 1);
             _currentZoneBlowout.Text = string.Format(Application.Context.GetString(Resource.String.manual_currentzoneblowout_format), _model.Zone + 1);
-            // "hh" shows hours as two digits, hours of day only, so a run of 25:10 shows as 01:10.
-            _runTime.Text = string.Format(GetString(Resource.String.manual_runtime_format), _model.RunTime.ToString("hh\\:mm"));
+            // Days are folded into the hours, so a run of 25:10 shows as 25:10.
+            _runTime.Text = string.Format(GetString(Resource.String.manual_runtime_format), Common.Utils.GetRunTimeDisplay((int)_model.RunTime.TotalMinutes));
 
             RefreshMenu();
         }

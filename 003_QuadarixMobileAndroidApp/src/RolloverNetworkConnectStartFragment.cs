@@ -50,6 +50,17 @@ namespace Quadarix.Mobile.AndroidApp
             return view;
         }
 
+        public override void OnDestroyView()
+        {
+            base.OnDestroyView();
+            // Registered with each view in OnActivityCreated, so it goes with the view.
+            if (_wifiReceiver != null)
+            {
+                Activity.UnregisterReceiver(_wifiReceiver);
+                _wifiReceiver = null;
+            }
+        }
+
         public override void OnActivityCreated(Bundle savedInstanceState)
         {
             base.OnActivityCreated(savedInstanceState);

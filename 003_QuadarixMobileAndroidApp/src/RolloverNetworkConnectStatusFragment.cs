@@ -56,8 +56,9 @@ namespace Quadarix.Mobile.AndroidApp
 
             _wifiChangeListener = new WifiChangeListener();
             _wifiChangeListener.ChangeCallback = HandleWifiChange;
-            // The receiver fires on every connectivity change. HandleWifiChange only acts while
-            // waiting for the right network.
+            // The receiver fires on every connectivity change while the view exists; it is
+            // unregistered in OnDestroyView. HandleWifiChange only acts while waiting for the
+            // right network.
             this.Activity.RegisterReceiver(_wifiChangeListener,new IntentFilter("android.net.conn.CONNECTIVITY_CHANGE" ));
         }
 
@@ -75,6 +76,7 @@ namespace Quadarix.Mobile.AndroidApp
         public override void OnDestroyView()
         {
             base.OnDestroyView();
+            this.Activity.UnregisterReceiver(_wifiChangeListener);
             _deviceDiscovery = null;
         }
 

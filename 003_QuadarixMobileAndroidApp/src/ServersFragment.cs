@@ -96,7 +96,7 @@ namespace Quadarix.Mobile.AndroidApp
             {
                 ShowAddServerDialog(null);
             }
-            else if (item.ItemId == Resource.Id.mnuRemove)
+            else if (item.ItemId == Resource.Id.mnuRemove && _model != null)
             {
                 AppLayer.ShowSingleChoiceDialog(
                         Activity,
@@ -125,6 +125,8 @@ namespace Quadarix.Mobile.AndroidApp
             }
 
             Cheeseknife.Reset(this);
+            // The add/edit dialog goes with the view, so it doesn't hold the activity.
+            DismissIfNeccessary();
         }
 
         public void OnModelLoaded(ServersViewModel model)
@@ -151,8 +153,9 @@ namespace Quadarix.Mobile.AndroidApp
 
         private void Update()
         {
-            // A result can arrive after the fragment has left its activity; then nothing is drawn.
-            if (Activity != null)
+            // A result can arrive after the fragment has left its activity, and a save can come
+            // before the first load; then nothing is drawn.
+            if (Activity != null && _model != null)
             {
                 Activity.RunOnUiThread(() =>
                 {
@@ -249,9 +252,8 @@ namespace Quadarix.Mobile.AndroidApp
                         AppData.Instance.AppLayer.ShowAlert(Activity.GetString(Resource.String.error_add_server_flowmeter));
                         return;
                     }
-                    // Empty text is refused here, yet text of only spaces passes this check; when
-                    // adding, that text is then sent as null.
-                    if (string.IsNullOrEmpty(address.Text))
+                    // Empty text, or text of only spaces, is refused here.
+                    if (string.IsNullOrWhiteSpace(address.Text))
                     {
                         AppData.Instance.AppLayer.ShowAlert(Activity.GetString(Resource.String.error_add_server_address));
                         return;

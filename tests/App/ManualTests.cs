@@ -49,5 +49,26 @@ namespace Quadarix.Tests.App
             Assert.InRange(clock.Elapsed.TotalSeconds, 25, 40);
             Assert.DoesNotContain("Sending manual run", Host.Output);
         }
+
+        [Fact]
+        public void RadiosTappedBeforeTheDataHasLoadedSendNothing()
+        {
+            Host.Run("menu home");
+            Host.Run("item drawer 4");
+            Host.Run("dialog item 0");
+            Assert.True(Host.WaitFor("Select zone"));
+            // The controller answers only once the radios have been tapped.
+            lock (State)
+            {
+                Host.Run("dialog item 0");
+                Host.Run("back");
+                Host.Run("click isEnabledOn");
+                Host.Run("click blowOutOff");
+            }
+            Host.Run("wait 2");
+            Assert.DoesNotContain("crash:", Host.Output);
+            Assert.DoesNotContain("Sending manual run", Host.Output);
+            Assert.Equal(ZonePositionStatus.Off, State.Status);
+        }
     }
 }

@@ -53,6 +53,29 @@ namespace Quadarix.Tests.App
         }
 
         [Fact]
+        public void StepsLeftWithBackStopListeningToTheNetwork()
+        {
+            // The receivers the phone holds for the app, as the host counts them.
+            var receivers = (System.Collections.ICollection)typeof(MonoAndroid.Phone).Assembly.GetType("MonoAndroid.Device")
+                .GetField("Receivers", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Host.Phone.Scan.AddRange(new[] { "HomeNet", "Quadarix-1" });
+            OpenRollover();
+            int registered = receivers.Count;
+            Host.Run("wifi Quadarix-1");
+            Host.Run("click rolloverControllerButton");
+            Host.Run("text rolloverNetworkSsidEdit HomeNet");
+            Host.Run("text rolloverNetworkPasswordEdit hunter2");
+            Host.Run("click rolloverNetworkSignInButton");
+            Assert.True(Host.WaitFor("Join the network you chose"));
+
+            Host.Run("back");
+            Assert.Contains("0: HomeNet", Host.Run("screen"));
+            Assert.DoesNotContain("crash:", Host.Run("wifi HomeNet"));
+            Host.Run("back");
+            Assert.Equal(registered, receivers.Count);
+        }
+
+        [Fact]
         public void DirectModePutsTheControllerBackOnItsAccessPoint()
         {
             State.AccessPointMode = false;

@@ -71,6 +71,25 @@ namespace Quadarix.Tests.App
         }
 
         [Fact]
+        public void TheMenuBeforeTheListHasLoadedDoesNotCrash()
+        {
+            // The controller answers only once the menu has been used.
+            lock (State)
+            {
+                Host.Run("menu home");
+                Host.Run("item drawer 1");
+                Host.Run("back");
+                Host.Run("menu mnuRemove");
+                Host.Run("menu mnuAdd");
+                Host.Run("text txtAddress 14");
+                Host.Run("click btnSaveServer");
+            }
+            Assert.True(Host.WaitFor("3: Server 4 | Flow meter: 1 | Address: 14", 30));
+            Assert.DoesNotContain("crash:", Host.Output);
+            Assert.Equal(4, State.Servers.Count);
+        }
+
+        [Fact]
         public void TheMenuChangesTheControllerAndTheZone()
         {
             // The server list, then the zone list (valves too on Manual); the screen reloads for the zone.
