@@ -431,11 +431,16 @@ namespace Quadarix.Mobile.AndroidApp
 
                         //Set RadioButoons, for multiple schedules or not
                         _scheduleNumberContainer.Visibility = _model.SupportsMultipleSchedules ? ViewStates.Visible : ViewStates.Gone;
-                        // Null CurrentSchedule leaves the schedule buttons as they were.
+                        // Null CurrentSchedule leaves the schedule buttons as they were. As above,
+                        // the flag is cleared only when the checked button will actually change.
                         if (_model.CurrentSchedule != null)
                         {
                             for (int i = 0; i < _scheduleNumbers.Length; i++)
                             {
+                                if (i == _model.CurrentSchedule && !_scheduleNumbers[i].Checked)
+                                {
+                                    _gotScheduleNumberCheck = false;
+                                }
                                 _scheduleNumbers[i].Checked = (i == _model.CurrentSchedule);
                             }
                         }

@@ -136,7 +136,7 @@ namespace Quadarix.Mobile.AndroidApp
 
         void Init()
         {
-            _customers = _customerDb.GetAll ();
+            _customers = _customerDb.GetAll ().Where (x => !string.IsNullOrEmpty (x.Address)).ToList ();
             if (_customers.Count == 0) {
                 _listview.Visibility = ViewStates.Gone;
                 _noCustomersText.Visibility = ViewStates.Visible;
@@ -147,8 +147,8 @@ namespace Quadarix.Mobile.AndroidApp
             _listview.Visibility = ViewStates.Visible;
             _noCustomersText.Visibility = ViewStates.Gone;
 
-            // Customers with an empty address are dropped from the display, while _currentItem
-            // indexes _customers, so positions only line up when every customer has an address.
+            // Customers with an empty address are left out of _customers as well as the display,
+            // so a list position and _currentItem index the same customer.
             _adapter = new SelectCustomerAdapter(Activity, Android.Resource.Layout.SimpleListItem1, _customers.Where (x => !string.IsNullOrEmpty (x.Address)).Select (x => x.ToString ()).ToArray ());
             if(_currentItem != null)
                 _adapter.SelectedItem = _currentItem.Value;

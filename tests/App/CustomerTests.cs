@@ -1,5 +1,8 @@
 using System.IO;
+using System.Linq;
 using MonoAndroid;
+using Quadarix.Mobile.AndroidApp;
+using Quadarix.Mobile.Core.Data;
 using Xunit;
 
 namespace Quadarix.Tests.App
@@ -56,6 +59,21 @@ namespace Quadarix.Tests.App
             _host.Run("dialog positive");
             Assert.Contains("lblNoCustomers TextView", _host.Run("screen"));
             Assert.Contains("activity finished: CustomerActivity", _host.Run("back"));
+        }
+
+        [Fact]
+        public void LongPressDeletesTheCustomerOfThatRowWhenAnotherHasNoAddress()
+        {
+            var customers = new CustomerDatabase(AppData.Instance.FolderFinder);
+            customers.SaveCustomer(new Customer { Name = "Bob", Address = "" });
+            _host.Run("click btnAdd");
+            _host.Run("text txtName Alice");
+            _host.Run("text txtAddress 1 Main St");
+            _host.Run("click btnDone");
+
+            Assert.Contains("message: 1 Main St", _host.Run("longitem lstView 0"));
+            _host.Run("dialog positive");
+            Assert.Equal(new[] { "Bob" }, customers.GetAll().Select(x => x.Name));
         }
 
         [Fact]

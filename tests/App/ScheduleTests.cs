@@ -81,6 +81,13 @@ namespace Quadarix.Tests.App
             Assert.True(Host.WaitFor("wateringTypeValue Button \"No Days\"", 30));
             Assert.Equal(2, State.Servers[0].Schedule);
             Assert.Contains("startTime Button \"00:00\"", Host.Run("screen"));
+
+            // A zone change reloads on schedule 1; the radio the screen checks for it is not sent back.
+            Host.Run("menu menu_zone");
+            Host.Run("dialog item 1");
+            Assert.True(Host.WaitFor("scheduleNumber0 RadioButton \"1\" [x]", 30));
+            Host.Run("wait 2");
+            Assert.Single(Host.Output.Split('\n'), line => line.Contains("Setting schedule number"));
         }
 
         [Fact]
