@@ -17,6 +17,8 @@ namespace Quadarix.Mobile.AndroidApp
         private ResolveListener _listener;
         private Action<NsdServiceInfo> _callback;
         private Timer _timer;
+        private bool _resolving;
+        private bool _startFailed;
 
         public DeviceDiscovery(Context context, Action<NsdServiceInfo> callback)
         {
@@ -36,15 +38,22 @@ namespace Quadarix.Mobile.AndroidApp
             _timer = new Timer(secondsTimeout * 1000);
             _timer.Elapsed += _timer_Elapsed;
             _timer.Start();
+            _resolving = false;
+            _startFailed = false;
             // DNS-SD service type for HTTP over TCP. This object receives all discovery events.
             _manager.DiscoverServices("_http._tcp.", NsdProtocol.DnsSd, this);
         }
 
         private void _timer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            // Clears the timer so it fires only once.
-            if (_timer != null)
+            // Clears the timer so it fires only once. Whichever of this and HandleResolved clears
+            // it reports; the other does nothing.
+            lock (this)
             {
+                if (_timer != sender)
+                {
+                    return;
+                }
                 _timer.Stop();
                 _timer.Elapsed -= _timer_Elapsed;
                 _timer = null;
@@ -54,14 +63,22 @@ namespace Quadarix.Mobile.AndroidApp
             {
                 AppData.Instance.Log("Searching timed out");
                 _callback(null);
-                _manager.StopServiceDiscovery(this);
+                // A discovery that failed to start has no listener left to stop.
+                if (!_startFailed)
+                {
+                    _manager.StopServiceDiscovery(this);
+                }
             }
         }
 
         private void HandleResolved(NsdServiceInfo info)
         {
-            if (_timer != null)
+            lock (this)
             {
+                if (_timer == null)
+                {
+                    return;
+                }
                 _timer.Stop();
                 _timer.Elapsed -= _timer_Elapsed;
                 _timer = null;
@@ -96,8 +113,10 @@ namespace Quadarix.Mobile.AndroidApp
             }
 
             // Matching ignores case, e.g. "Quadarix-1234" matches. ServiceName must not be null.
-            if (serviceInfo.ServiceName.ToLower().Contains("quadarix"))
+            // Only the first match is resolved, as the listener takes one resolve at a time.
+            if (serviceInfo.ServiceName.ToLower().Contains("quadarix") && !_resolving)
             {
+                _resolving = true;
                 _manager.ResolveService(serviceInfo, _listener);
             }
         }
@@ -110,6 +129,7 @@ namespace Quadarix.Mobile.AndroidApp
         public void OnStartDiscoveryFailed(string serviceType, NsdFailure errorCode)
         {
             AppData.Instance.Log("OnStartDiscoveryFailed " + errorCode);
+            _startFailed = true;
         }
 
         public void OnStopDiscoveryFailed(string serviceType, NsdFailure errorCode)

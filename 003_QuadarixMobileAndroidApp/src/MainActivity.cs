@@ -189,9 +189,9 @@ namespace Quadarix.Mobile.AndroidApp
 
         private void UpdateUpButton()
         {
-            // The hamburger icon shows only while at most one entry is stacked; deeper than that,
-            // the toggle shows the up arrow.
-            this.mDrawerToggle.DrawerIndicatorEnabled = this.SupportFragmentManager.BackStackEntryCount <= 1;
+            // The hamburger icon shows only at the root, with nothing stacked; once a sub screen is
+            // stacked, the toggle shows the up arrow.
+            this.mDrawerToggle.DrawerIndicatorEnabled = this.SupportFragmentManager.BackStackEntryCount < 1;
         }
 
         private void CloseDrawer()
@@ -205,9 +205,9 @@ namespace Quadarix.Mobile.AndroidApp
             // nothing to go back to.
             if (item.ItemId == Android.Resource.Id.Home)
             {
-                // This uses the same greater-than-one limit as UpdateUpButton, so the arrow and
-                // the pop always agree.
-                if (this.SupportFragmentManager.BackStackEntryCount > 1)
+                // This uses the same root limit as UpdateUpButton, so the arrow and the pop always
+                // agree.
+                if (this.SupportFragmentManager.BackStackEntryCount >= 1)
                 {
                     this.SupportFragmentManager.PopBackStack();
                     return true;
@@ -913,7 +913,7 @@ namespace Quadarix.Mobile.AndroidApp
         {
             // Because the fragments don't actually update the title bar themselves, we use the dataSource to update the action bar
 
-            if (this.SupportFragmentManager.BackStackEntryCount <= 1)
+            if (this.SupportFragmentManager.BackStackEntryCount < 1)
             {
                 // If we are at  the root simply set the title to the list
                 var title = this.Resources.GetStringArray(Resource.Array.settings_array)[this.mCurrentDrawerItem];

@@ -45,6 +45,16 @@ namespace Quadarix.Tests.App
         }
 
         [Fact]
+        public void TwoControllersOnTheNetworkOpenTheMainScreenOnce()
+        {
+            _host.Phone.Nsd.Add(new NsdService { Name = "Quadarix-2", Host = "127.0.6.30" });
+            Select();
+            Assert.True(_host.WaitFor("Gallons used", 15));
+            _host.Run("wait 1");
+            Assert.Single(_host.Output.Split('\n'), line => line == "activity started: MainActivity");
+        }
+
+        [Fact]
         public void NoControllerFoundPromptsAfterFiveSecondsToOpenWifiSettings()
         {
             _host.Phone.Nsd.Clear();
@@ -96,6 +106,15 @@ namespace Quadarix.Tests.App
                     _host.Run("dialog negative");
                 Assert.Contains($"activity: MainActivity \"{title}\"", _host.Run("screen"));
             }
+
+            // Home on a settings page goes back to the settings list, not to the drawer.
+            _host.Run("menu home");
+            _host.Run("item drawer 5");
+            _host.Run("item list 3");
+            _host.Run("menu home");
+            var screen = _host.Run("screen");
+            Assert.Contains("0: App information", screen);
+            Assert.DoesNotContain("drawer ListView", screen);
             Assert.Contains("activity started: CustomerActivity", _host.Run("back"));
         }
 
