@@ -49,9 +49,9 @@ namespace Quadarix.Mobile.AndroidApp
         {
             View view = inflater.Inflate(Resource.Layout.CalibrateFragment, container, false);
             Cheeseknife.Inject(this, view);
-            // Loads by the current server id each time the view is created, including after
+            // Loads by the current zone id each time the view is created, including after
             // rotation.
-            _parent.LoadCalibration(AppData.Instance.CurrentServerId);
+            _parent.LoadCalibration(AppData.Instance.CurrentZone);
             return view;
         }
 

@@ -7,9 +7,8 @@ namespace Quadarix.Mobile.AndroidApp
     {
         public static T FromJson<T>(byte[] json)
         {
-            // The bytes are decoded as ASCII, so any non-ASCII character turns into '?' before
-            // parsing.
-            return JsonConvert.DeserializeObject<T>(Encoding.ASCII.GetString(json));
+            // The bytes are decoded as UTF-8, so non-ASCII characters such as accents are kept.
+            return JsonConvert.DeserializeObject<T>(Encoding.UTF8.GetString(json));
         }
         public static T FromJson<T>(string json)
         {

@@ -66,14 +66,19 @@ namespace Quadarix.Mobile.AndroidApp
                 topChildren.Add(ViewUtils.GenerateTextView(activity, (i+1).ToString(), color));
             }
 
-            // A recycled row keeps this background, since nothing resets it for rows that are not
-            // selected.
+            // A recycled row may come from the selected one, so other rows get their background
+            // and text color reset.
             if (position == _current)
             {
                 row.SetBackgroundResource(Resource.Drawable.text_selected_background);
                 // Text color is applied after the zone cells are generated but before they are
                 // added, so the new cells keep the color chosen above.
                 ViewUtils.ChangeTextColor((ViewGroup) row, Application.Context.Resources.GetColor(Resource.Color.text_selected_background));
+            }
+            else
+            {
+                row.SetBackgroundResource(0);
+                ViewUtils.ChangeTextColor((ViewGroup) row, Application.Context.Resources.GetColor(Resource.Color.text_main));
             }
 
             topView.Initialize(topChildren);

@@ -64,13 +64,14 @@ namespace Quadarix.Mobile.AndroidApp
 			rightView.Text = text.Right;
 			leftView.Text = text.Left;
 
-			// Only the middle and right cells carry the row index as a tag.
+			// Each cell carries the row index as a tag, which its click handler reads.
+			leftView.Tag = position.ToString ();
 			middleView.Tag = position.ToString ();
 			rightView.Tag = position.ToString ();
 				
 			// Highlighting applies only to the chosen row when a column is set; column 0 is left,
-			// 1 middle, any other value right. Other rows keep whatever background a recycled view
-			// had.
+			// 1 middle, any other value right. Other rows are reset, as a recycled view may have
+			// been highlighted.
 			if (_row != null && _row.Value == position && _col != null) {
 				if (_col.Value == 0) {
 					leftView.SetBackgroundResource (HIGHLIGHT_COLOR);
@@ -85,15 +86,24 @@ namespace Quadarix.Mobile.AndroidApp
 					middleView.SetBackgroundResource (Resource.Color.table_no_highlight);
 					rightView.SetBackgroundResource (HIGHLIGHT_COLOR);
 				}
+			} else {
+				leftView.SetBackgroundResource (Resource.Color.table_no_highlight);
+				middleView.SetBackgroundResource (Resource.Color.table_no_highlight);
+				rightView.SetBackgroundResource (Resource.Color.table_no_highlight);
 			}
 
-			// A new handler is added on every GetView, so recycled views collect handlers and one
-			// tap can raise ColumnSelected several times, including for earlier positions.
+			// Handlers are added only to a newly inflated view, so a recycled view keeps one each;
+			// the row comes from the cell's tag, which follows the view's current position.
+			if (convertView != null)
+			{
+				return view;
+			}
+
 			leftView.Click += (sender, e) =>
 			{
 				if (ColumnSelected != null)
 				{
-					ColumnSelected(this, new Core.TableClickEventArgs() { Row = position, Column = 0 });
+					ColumnSelected(this, new Core.TableClickEventArgs() { Row = int.Parse (leftView.Tag.ToString ()), Column = 0 });
 				}
 			};
 
@@ -101,7 +111,7 @@ namespace Quadarix.Mobile.AndroidApp
 			{
 				if (ColumnSelected != null)
 				{
-					ColumnSelected(this, new Core.TableClickEventArgs() { Row = position, Column = 1 });
+					ColumnSelected(this, new Core.TableClickEventArgs() { Row = int.Parse (middleView.Tag.ToString ()), Column = 1 });
 				}
 			};
 
@@ -109,7 +119,7 @@ namespace Quadarix.Mobile.AndroidApp
 			{
 				if (ColumnSelected != null)
 				{
-					ColumnSelected(this, new Core.TableClickEventArgs() { Row = position, Column = 2 });
+					ColumnSelected(this, new Core.TableClickEventArgs() { Row = int.Parse (rightView.Tag.ToString ()), Column = 2 });
 				}
 			};
 			return view;

@@ -12,6 +12,13 @@ namespace Quadarix.Mobile.AndroidApp
         public event EventHandler<DateTimeEventArgs> DateChanged;
         private DateTime _initial;
 
+        /// <summary>
+        /// Used when the system recreates the fragment, e.g. after the process is restored.
+        /// </summary>
+        public TimePickerFragment()
+        {
+        }
+
         public TimePickerFragment(DateTime initial)
         {
             _initial = initial;
