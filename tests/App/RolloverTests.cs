@@ -18,6 +18,17 @@ namespace Quadarix.Tests.App
             Host.Run("item list 5");
         }
 
+        /// <summary>On the controller's network, asks it to join HomeNet.</summary>
+        void SignInToHomeNet()
+        {
+            Host.Run("wifi Quadarix-1");
+            Host.Run("click rolloverControllerButton");
+            Host.Run("text rolloverNetworkSsidEdit HomeNet");
+            Host.Run("text rolloverNetworkPasswordEdit hunter2");
+            Host.Run("click rolloverNetworkSignInButton");
+            Assert.True(Host.WaitFor("Join the network you chose"));
+        }
+
         [Fact]
         public void HomeNetworkRolloverFindsTheControllerThereOrRestarts()
         {
@@ -41,12 +52,7 @@ namespace Quadarix.Tests.App
             Assert.Contains("rolloverControllerButton", Host.Run("screen"));
 
             Host.Phone.Nsd.AddRange(services);
-            Host.Run("wifi Quadarix-1");
-            Host.Run("click rolloverControllerButton");
-            Host.Run("text rolloverNetworkSsidEdit HomeNet");
-            Host.Run("text rolloverNetworkPasswordEdit hunter2");
-            Host.Run("click rolloverNetworkSignInButton");
-            Assert.True(Host.WaitFor("Join the network you chose"));
+            SignInToHomeNet();
             Host.Run("wifi HomeNet");
             Assert.True(Host.WaitFor("The controller was found on this network."));
             Assert.Contains("activity finished: RolloverActivity", Host.Run("click button"));
@@ -61,12 +67,7 @@ namespace Quadarix.Tests.App
             Host.Phone.Scan.AddRange(new[] { "HomeNet", "Quadarix-1" });
             OpenRollover();
             int registered = receivers.Count;
-            Host.Run("wifi Quadarix-1");
-            Host.Run("click rolloverControllerButton");
-            Host.Run("text rolloverNetworkSsidEdit HomeNet");
-            Host.Run("text rolloverNetworkPasswordEdit hunter2");
-            Host.Run("click rolloverNetworkSignInButton");
-            Assert.True(Host.WaitFor("Join the network you chose"));
+            SignInToHomeNet();
 
             Host.Run("back");
             Assert.Contains("0: HomeNet", Host.Run("screen"));

@@ -36,16 +36,10 @@ namespace Quadarix.Tests.Libraries
             _host.Run("touch graph down 400 30");
             Assert.DoesNotContain("toast", _host.Run("touch graph move 370 30"));
             Assert.Contains("toast: DeltaX: 150", _host.Run("touch graph move 250 30"));
-            Assert.Contains("drawn: 0 10 20 30 40 248 278 308", _host.Run("screen"));
-        }
-
-        [Fact]
-        public void MarkerAt240DegreesFollowsTheCentre()
-        {
-            // Centre 278 spans 218..338: 240 lies 22 of 120 degrees in, at x 88.
-            _host.Run("touch graph down 400 30");
-            _host.Run("touch graph move 250 30");
-            Assert.Contains("CirclePoint at 88,150", _host.Run("screen"));
+            var screen = _host.Run("screen");
+            Assert.Contains("drawn: 0 10 20 30 40 248 278 308", screen);
+            // Centre 278 spans 218..338: the marker at 240 lies 22 of 120 degrees in, at x 88.
+            Assert.Contains("CirclePoint at 88,150", screen);
         }
 
         [Fact]
