@@ -198,7 +198,6 @@ namespace CircularGraph
         private void DrawYAxis(Canvas canvas)
         {
             var padding = Width / 4;
-            var m = Width / 2;
 
             var leftX = padding;
             var middleX = Width / 2;
@@ -206,7 +205,7 @@ namespace CircularGraph
 
             canvas.DrawLine(padding, 0, padding, Height, _textPaint);
             canvas.DrawLine(rightX, 0, rightX, Height, _textPaint);
-            canvas.DrawLine(m, 0, m, Height, _textPaint);
+            canvas.DrawLine(middleX, 0, middleX, Height, _textPaint);
 
             // The side labels are 30 degrees from the centre, but a quarter of the width covers 30
             // degrees only when the view spans 120.
