@@ -153,8 +153,7 @@ namespace Quadarix.Mobile.HttpClient {
         /// </summary>
         private async Task<List<SprinklerHealthEvent>> GetServerSprinklerHealths(int server) {
 
-            // (int)1.0 is 1, so with isSeconds true the client waits one second after this post.
-            await Post(new ServerRequest() { Server = server }, (int)1.0, true);
+            await Post(new ServerRequest() { Server = server }, 1, true);
             ServerResponse getServerResponse = await Get<ServerResponse>();
             VerifyCorrectPost(server, getServerResponse.Server);
 
@@ -187,26 +186,26 @@ namespace Quadarix.Mobile.HttpClient {
             Logger.Debug("Exiting zone if neccessary");
             await ExitZoneIfNeccesary();
             if (currentServer != server) {
-                await Post(new ServerRequest() { Server = server }, (int)1.0, true);
+                await Post(new ServerRequest() { Server = server }, 1, true);
             }
 
             Logger.Debug("Changing zone");
 
             if (currentZone != zone) {
-                await Post(new ZoneActionRequest() { Zone = zone }, (int)1.0, true);
+                await Post(new ZoneActionRequest() { Zone = zone }, 1, true);
             }
 
             Logger.Debug("Posting clear action");
 
-            await Post(new SprinklerHealthRequest(zone, SprinklerHealthAction.Clear), (int)1.0, true);
+            await Post(new SprinklerHealthRequest(zone, SprinklerHealthAction.Clear), 1, true);
 
-            await Post(new ServerRequest() { Server = currentServer }, (int)1.0, true);
-            await Post(new ZoneActionRequest() { Zone = currentZone }, (int)1.0, true);
+            await Post(new ServerRequest() { Server = currentServer }, 1, true);
+            await Post(new ZoneActionRequest() { Zone = currentZone }, 1, true);
         }
 
         public async Task Test() {
-            await Post(new ZoneActionRequest() { Action = ZoneAction.Stop, Zone = 0 }, 3, true);
-            await Post(new ZoneActionRequest() { Action = ZoneAction.Exit, Zone = 0 }, 3, true);
+            await Post(new ZoneActionRequest() { Action = ZoneAction.Stop, Zone = 0 }, DELAY_LENGTH, true);
+            await Post(new ZoneActionRequest() { Action = ZoneAction.Exit, Zone = 0 }, DELAY_LENGTH, true);
             ZoneStatusResponse status = await Get<ZoneStatusResponse>();
             ZonePositionResponse position = await Get<ZonePositionResponse>();
         }
@@ -283,7 +282,7 @@ namespace Quadarix.Mobile.HttpClient {
                 await ExitAndWait(zoneResponse.Zone);
             }
 
-            await Post(new ZoneRunTimeRequest() {Zone = manual.Zone, ManualRun = run }, 3, true);
+            await Post(new ZoneRunTimeRequest() {Zone = manual.Zone, ManualRun = run }, DELAY_LENGTH, true);
 
             return await Get<ZonePositionResponse>();
         }
@@ -294,7 +293,7 @@ namespace Quadarix.Mobile.HttpClient {
         /// </summary>
         private async Task ExitAndWait(int zone, bool showPrompt = true) {
             Logger.Debug("ExitAndWait() - Status was not off so sending exit before manual change");
-            await Post(new ZoneActionRequest() {Zone = zone, Action = ZoneAction.Exit }, (int)1.0, true);
+            await Post(new ZoneActionRequest() {Zone = zone, Action = ZoneAction.Exit }, 1, true);
 
             ZonePositionResponse exitResponse = await Get<ZonePositionResponse>();
             while(exitResponse != null && exitResponse.Delay > 0) {
@@ -384,7 +383,7 @@ namespace Quadarix.Mobile.HttpClient {
 
             // Waits DELAY_LENGTH, which is 3 seconds, so the device can apply the change before it
             // is read back.
-            await Post(new ZoneRunTimeRequest() { Zone = zone, Revolutions = revs }, (int)DELAY_LENGTH, true);
+            await Post(new ZoneRunTimeRequest() { Zone = zone, Revolutions = revs }, DELAY_LENGTH, true);
 
             ZoneRunTimeResponse validate = await Get<ZoneRunTimeResponse>();
             if(validate.Revolutions != revs) {
@@ -410,7 +409,7 @@ namespace Quadarix.Mobile.HttpClient {
             await ExitZoneIfNeccesary();
 
             //post, and wait additional length of time.
-            await Post(new ZoneRunTimeRequest() { Zone = zone, RunMins = mins }, (int)DELAY_LENGTH_LONG, true);
+            await Post(new ZoneRunTimeRequest() { Zone = zone, RunMins = mins }, DELAY_LENGTH_LONG, true);
 
             ZoneRunTimeResponse validate = await Get<ZoneRunTimeResponse>();
 
@@ -471,7 +470,7 @@ namespace Quadarix.Mobile.HttpClient {
                     await SendManualOff(zone);
                 }
                 Log("status is not ready so doing action: Start");
-                await Post(new ZoneActionRequest() { Action = ZoneAction.Start, Zone = zone }, 6, true);
+                await Post(new ZoneActionRequest() { Action = ZoneAction.Start, Zone = zone }, DELAY_LENGTH_LONG, true);
                 return await Get<ZonePositionResponse>();
             }
 
@@ -491,7 +490,7 @@ namespace Quadarix.Mobile.HttpClient {
             //exit if need be
             await ExitZoneIfNeccesary(false);
 
-            await Post(new ZoneActionRequest() { Action = ZoneAction.Calibrate, Zone = zoneId}, (int)6.0, true);
+            await Post(new ZoneActionRequest() { Action = ZoneAction.Calibrate, Zone = zoneId}, DELAY_LENGTH_LONG, true);
 
             Logger.Debug("About to keep checking for calibration completion");
 
@@ -569,7 +568,7 @@ namespace Quadarix.Mobile.HttpClient {
             // The device selection is restored only when currentServer is within the count that
             // was read.
             if(currentServer < serverCount) {
-                await Post(new ServerRequest() { Server = currentServer }, (int)1.0, true);
+                await Post(new ServerRequest() { Server = currentServer }, 1, true);
             }
 
             return serversModel;
@@ -594,7 +593,7 @@ namespace Quadarix.Mobile.HttpClient {
                 await Post(new ServerRequest() { Server = createdServerResponse.Server, Address = address, Zones = zones, FlowMeter = flow }, 0, true);
                 
                 //This tells the system about the sensor option
-                await Post(new ZoneRunTimeRequest() { Zone = 0, SensorOption = option }, (int)1.0, true);
+                await Post(new ZoneRunTimeRequest() { Zone = 0, SensorOption = option }, 1, true);
 
                 //this gets the new server response and forms the created server.
                 ServerResponse secondResponse = await Get<ServerResponse>();
@@ -625,7 +624,7 @@ namespace Quadarix.Mobile.HttpClient {
                 await Post(new ServerRequest() { Server = serverToEdit, Address = address, Zones = zones, FlowMeter = flow }, 500, false);
 
                 //This tells the system about the sensor option
-                await Post(new ZoneRunTimeRequest() { Zone = 0, SensorOption = option }, (int)1.0, true);
+                await Post(new ZoneRunTimeRequest() { Zone = 0, SensorOption = option }, 1, true);
 
                 //this gets the new server response and forms the edited server.
                 ServerResponse response = await Get<ServerResponse>();
@@ -724,7 +723,7 @@ namespace Quadarix.Mobile.HttpClient {
         }
 
         public async Task<ZonePositionResponse> GoToPosition(int position, int angle) {
-            await Post(new ZonePositionRequest() { Position = position, Angle = angle }, (int)3.0, true);
+            await Post(new ZonePositionRequest() { Position = position, Angle = angle }, DELAY_LENGTH, true);
             return await Get<ZonePositionResponse>();
         }
 
@@ -732,17 +731,17 @@ namespace Quadarix.Mobile.HttpClient {
         /// point is not sent; the device deletes according to its own current position.
         /// </summary>
         public async Task<ZonePositionResponse> DeletePoint(int zone, ZonePoint point) {
-            await Post(new ZoneActionRequest() { Zone = zone, Action = ZoneAction.Delete }, (int)3.0, true);
+            await Post(new ZoneActionRequest() { Zone = zone, Action = ZoneAction.Delete }, DELAY_LENGTH, true);
             return await Get<ZonePositionResponse>();
         }
 
         public async Task<ZonePositionResponse> RecallZone(int zone) {
-            await Post(new ZoneActionRequest() { Zone = zone, Action = ZoneAction.Recall }, (int)DELAY_LENGTH_LONG, true);
+            await Post(new ZoneActionRequest() { Zone = zone, Action = ZoneAction.Recall }, DELAY_LENGTH_LONG, true);
             return await Get<ZonePositionResponse>();
         }
 
         public async Task<ZonePositionResponse> EraseZone(int zone) {
-            await Post(new ZoneActionRequest() { Zone = zone, Action = ZoneAction.Remove }, (int)DELAY_LENGTH_LONG, true);
+            await Post(new ZoneActionRequest() { Zone = zone, Action = ZoneAction.Remove }, DELAY_LENGTH_LONG, true);
             return await Get<ZonePositionResponse>();
         }
         #endregion
@@ -750,7 +749,7 @@ namespace Quadarix.Mobile.HttpClient {
         #region sensor
         public async Task<ZoneRunTimeResponse> SetSensorChange(int zone, SensorOption option) {
             await ExitZoneIfNeccesary(false);
-            await Post(new ZoneRunTimeRequest() { Zone = zone, SensorOption = option }, (int)DELAY_LENGTH, true);
+            await Post(new ZoneRunTimeRequest() { Zone = zone, SensorOption = option }, DELAY_LENGTH, true);
 
             return await Get<ZoneRunTimeResponse>();
         }
