@@ -158,7 +158,7 @@ namespace Quadarix.Mobile.HttpClient {
             VerifyCorrectPost(server, getServerResponse.Server);
 
             // The result is never used, but the GET is still sent to the device.
-            ZoneStatusResponse zone = await Get<ZoneStatusResponse>();
+            await Get<ZoneStatusResponse>();
 
             List<SprinklerHealthEvent> events = new List<SprinklerHealthEvent>();
             for (int i = 0; i < getServerResponse.ZonesEnabled.Length; i++) {                
@@ -206,8 +206,8 @@ namespace Quadarix.Mobile.HttpClient {
         public async Task Test() {
             await Post(new ZoneActionRequest() { Action = ZoneAction.Stop, Zone = 0 }, DELAY_LENGTH, true);
             await Post(new ZoneActionRequest() { Action = ZoneAction.Exit, Zone = 0 }, DELAY_LENGTH, true);
-            ZoneStatusResponse status = await Get<ZoneStatusResponse>();
-            ZonePositionResponse position = await Get<ZonePositionResponse>();
+            await Get<ZoneStatusResponse>();
+            await Get<ZonePositionResponse>();
         }
 
         #region manual
@@ -363,15 +363,13 @@ namespace Quadarix.Mobile.HttpClient {
         public async Task<ScheduleViewModel> SetScheduleNumber(int serverId, Zone[] zones, int currentZone, int scheduleNumber) {
             await SetScheduleNumberNoLoad(serverId, scheduleNumber);
             
-            ScheduleViewModel model = await LoadSchedule(serverId, zones, currentZone, false);
-            return model;
+            return await LoadSchedule(serverId, zones, currentZone, false);
         }
 
         public async Task<ManualViewModel> SetScheduleNumberManual(int serverId, Zone[] zones, int currentZone, int scheduleNumber) {
             await ExitZoneIfNeccesary(true);
             await Post(new ServerRequest() { Server = serverId, ScheduleNumber = scheduleNumber }, 0, true);
-            ManualViewModel manualViewModel = await LoadManual(serverId, currentZone, false);
-            return manualViewModel;
+            return await LoadManual(serverId, currentZone, false);
         }
 
         /// <summary>
@@ -414,7 +412,7 @@ namespace Quadarix.Mobile.HttpClient {
             ZoneRunTimeResponse validate = await Get<ZoneRunTimeResponse>();
 
             // The result is never used, but the GET is still sent to the device.
-            ZoneStatusResponse zoneStatus = await Get<ZoneStatusResponse>();
+            await Get<ZoneStatusResponse>();
 
             WateringScheduleResponse schedule = await Get<WateringScheduleResponse>();
             SprinklerInformation sprinkler = new SprinklerInformation() {

@@ -14,8 +14,6 @@ namespace Quadarix.Mobile.HttpClient
 
         public string PostBody()
         {
-            // This result is thrown away; the one below is what gets sent.
-            Parser.PostZoneArray(Zones);
             return Parser.GetPostDictionary(
                 "Server", Server.ToString(),
                 "Address", this.Address == null ? null : this.Address,
