@@ -33,15 +33,15 @@ namespace Quadarix.Mobile.HttpClient
             // ParserException whose message holds the inner one.
             try
             {
-                MatchCollection firstMatch = regex.Matches(response);
+                MatchCollection matches = regex.Matches(response);
                 // Exactly one div is allowed; none or several both fail.
-                if (firstMatch.Count != 1)
+                if (matches.Count != 1)
                 {
                     throw new ParserException(response, "Match count is not 1");
                 }
 
                 // Only the text between the div tags is split, whatever attributes the div carries.
-                string[] keyValuePairs = firstMatch[0].Groups["tegData"].Value.Split('|');
+                string[] keyValuePairs = matches[0].Groups["tegData"].Value.Split('|');
                 Dictionary<string, string> dictonary = new Dictionary<string, string>();
                 for (int i = 0; i < keyValuePairs.Length; i++)
                 {
@@ -241,22 +241,22 @@ namespace Quadarix.Mobile.HttpClient
             {
                 return 0;
             }
-            string noColon = "";
+            string sanitized = "";
             for(int i = 0; i < runtime.Length; i++)
             {
                 // Any non-digit other than at index 2 becomes '9', so "0x:15" reads as 9 hours 15
                 // minutes.
                 if(i != 2 && !char.IsDigit(runtime[i]))
                 {
-                    noColon += "9";
+                    sanitized += "9";
                 }
                 else
                 {
-                    noColon += runtime[i];
+                    sanitized += runtime[i];
                 }
             }
 
-            string[] timeArray = noColon.Split(new string[] { ":" }, StringSplitOptions.None);
+            string[] timeArray = sanitized.Split(new string[] { ":" }, StringSplitOptions.None);
             int hours = int.Parse(timeArray[0]);
             return int.Parse(timeArray[1]) + (hours * 60);
         }

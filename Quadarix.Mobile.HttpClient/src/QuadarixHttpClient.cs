@@ -852,7 +852,7 @@ namespace Quadarix.Mobile.HttpClient {
                 Log("Status is watering or flush. Sending manual off");
                 await SendManualOff(zoneReponse.Zone);
             }
-            else if (ShouldSendOff(zoneStatus.Status)) {
+            else if (ShouldSendExit(zoneStatus.Status)) {
                 Log("Status is watering. Sending exit");
                 await ExitAndWait(zoneReponse.Zone, showWait);
             }
@@ -862,7 +862,7 @@ namespace Quadarix.Mobile.HttpClient {
             return status == ZonePositionStatus.Watering || status == ZonePositionStatus.Flush;
         }
 
-        private bool ShouldSendOff(ZonePositionStatus status) {
+        private bool ShouldSendExit(ZonePositionStatus status) {
             return status == ZonePositionStatus.ProgrammingMode || status == ZonePositionStatus.Test;
         }
 
