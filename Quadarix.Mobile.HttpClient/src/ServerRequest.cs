@@ -16,7 +16,7 @@ namespace Quadarix.Mobile.HttpClient
         {
             return Parser.GetPostDictionary(
                 "Server", Server.ToString(),
-                "Address", this.Address == null ? null : this.Address,
+                "Address", this.Address,
                 "Zones", Zones == null ? null : Parser.PostZoneArray(Zones),
                 "Flow", FlowMeter.HasValue ? FlowMeter.Value.ToString() : null,
                 "Schedule", ScheduleNumber.HasValue ? ScheduleNumber.Value.ToString() : null,
