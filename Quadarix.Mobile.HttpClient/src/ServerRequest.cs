@@ -14,11 +14,9 @@ namespace Quadarix.Mobile.HttpClient
 
         public string PostBody()
         {
-            // This result is thrown away; the one below is what gets sent.
-            Parser.PostZoneArray(Zones);
             return Parser.GetPostDictionary(
                 "Server", Server.ToString(),
-                "Address", this.Address == null ? null : this.Address,
+                "Address", this.Address,
                 "Zones", Zones == null ? null : Parser.PostZoneArray(Zones),
                 "Flow", FlowMeter.HasValue ? FlowMeter.Value.ToString() : null,
                 "Schedule", ScheduleNumber.HasValue ? ScheduleNumber.Value.ToString() : null,
