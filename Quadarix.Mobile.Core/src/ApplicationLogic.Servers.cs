@@ -22,8 +22,7 @@ namespace Quadarix.Mobile.Core
             {
                 // The response is captured outside the lambda because ExecuteRequestAsync returns
                 // only a success flag.
-                var x = await _httpClient.DeletePoint(CurrentZone, point);
-                response = x;
+                response = await _httpClient.DeletePoint(CurrentZone, point);
             }, _appLayer, _appLayer.GetTranslation("deleting_position"));
 
             if (result)
@@ -45,8 +44,7 @@ namespace Quadarix.Mobile.Core
             Server newServer = null;
 			var operation = await HttpHelper.ExecuteRequestAsync(async () =>
 			{
-                Server t = await _httpClient.AddServer(CurrentServer, flow, address, zones, option);
-				newServer = t;
+                newServer = await _httpClient.AddServer(CurrentServer, flow, address, zones, option);
 			}, _appLayer, _appLayer.GetTranslation("adding_server"), true, true, () => {
                 ShowEditServerInvalidServerNumberPrompt();
             });
@@ -85,8 +83,7 @@ namespace Quadarix.Mobile.Core
 					Server currentServer = null;
                     if (await HttpHelper.ExecuteRequestAsync(async () =>
                     {
-                        var response = await _httpClient.ReadServer();
-                        currentServer = response;
+                        currentServer = await _httpClient.ReadServer();
                     }, _appLayer, _appLayer.GetTranslation("reading_server")) && currentServer != null)
                     {
                         if (currentServer.IsError)
