@@ -47,7 +47,7 @@ namespace Quadarix.Mobile.Core
         {
             // The result is discarded and no navigation or error display follows, unlike
             // SetZoneMinutes.
-            var model = await _httpClient.SetRevolutions(CurrentServer, zone, revs, CurrentZone);
+            await _httpClient.SetRevolutions(CurrentServer, zone, revs, CurrentZone);
             
         }
 

@@ -244,7 +244,7 @@ namespace Quadarix.Mobile.Core
         {
             Task.Run(async () =>
                 {
-                    var result = await _httpClient.SetScheduleNumberManual(CurrentServer, CurrentZones, CurrentZone, scheduleNumber);
+                    await _httpClient.SetScheduleNumberManual(CurrentServer, CurrentZones, CurrentZone, scheduleNumber);
                 });
         }
 
@@ -268,7 +268,7 @@ namespace Quadarix.Mobile.Core
             Task.Run(async () =>
                 {
                     Logger.Debug("ChangeScheduleNumber: " + scheduleNumber);
-                    var result = await _httpClient.SetScheduleNumber(CurrentServer, CurrentZones, CurrentZone, scheduleNumber);
+                    await _httpClient.SetScheduleNumber(CurrentServer, CurrentZones, CurrentZone, scheduleNumber);
                 });
         }
 
@@ -276,7 +276,7 @@ namespace Quadarix.Mobile.Core
         {
             Task.Run(async () =>
             {
-                var result = await _httpClient.SetDuration(CurrentServer, zone, mins, CurrentZone);
+                await _httpClient.SetDuration(CurrentServer, zone, mins, CurrentZone);
             });
         }
 
