@@ -465,7 +465,7 @@ namespace Quadarix.Mobile.Core
                         HandleZonePositionResponse(response, (finished) =>
                         {
                             _appNav.RecallZoneSuccess();
-                        }, maxDelay: 6);
+                        }, maxDelay: Constants.MaxDelayEraseRecall);
                     }
                 });
         }
@@ -481,7 +481,7 @@ namespace Quadarix.Mobile.Core
                         HandleZonePositionResponse(response, (finished) =>
                         {
                             _appNav.EraseZoneSuccess();
-                        }, maxDelay: 6);
+                        }, maxDelay: Constants.MaxDelayEraseRecall);
                     }
                 });
         }
