@@ -14,104 +14,104 @@ namespace Quadarix.Mobile.Core
         {
             // Codes are part of the contract with subscribers; changing one silently breaks the
             // matching screen.
-            _bus.Post("100", this, model);
+            _bus.Post(MessageConsts.LoadDashboardEvent, this, model);
         }
 
         public void LoadManual(ManualViewModel model)
         {
-            _bus.Post("102", this, model);
+            _bus.Post(MessageConsts.LoadManualEvent, this, model);
         }
 
         public void LoadSchedule(ScheduleViewModel model, bool notifyStatus) 
         {
-            _bus.Post("101", this, model, notifyStatus);
+            _bus.Post(MessageConsts.LoadScheduleEvent, this, model, notifyStatus);
         }
 
         public void LoadZone(ZoneViewModel model)
         {
-            _bus.Post("103", this, model);
+            _bus.Post(MessageConsts.LoadZoneEvent, this, model);
         }
 
         public void LoadServers(ServersViewModel model)
         {
-            _bus.Post("104", this, model);
+            _bus.Post(MessageConsts.LoadServersEvent, this, model);
         }
 
         public void LoadCalibration(ZoneViewModel model)
         {
-            _bus.Post("105", this, model);
+            _bus.Post(MessageConsts.LoadCalibrationEvent, this, model);
         }
 
         public void AddServerSuccess(Server server)
         {
-            _bus.Post("106", this, server);
+            _bus.Post(MessageConsts.AddServerSuccessEvent, this, server);
         }
 
         public void DeleteServerSuccess(int deletedServer)
         {
-            _bus.Post("107", this, deletedServer);
+            _bus.Post(MessageConsts.DeleteServerSuccessEvent, this, deletedServer);
         }      
 
         public void EditServerSuccess(Server server)
         {
-            _bus.Post("108", this, server);
+            _bus.Post(MessageConsts.EditServerSuccessEvent, this, server);
         }
 
         public void SubmitManualChangeSuccess(ManualViewModel model)
         {
-            _bus.Post("109", this, model);
+            _bus.Post(MessageConsts.SubmitManualChangeSuccessEvent, this, model);
         }
 
         public void StartPositioningSuccess(ZonePositionResponse response)
         {
-            _bus.Post("110", this, response);
+            _bus.Post(MessageConsts.LoadPositionSuccess, this, response);
         }
 
         public void UpdatePointSuccess(ZonePositionResponse response)
         {
-            _bus.Post("111", this, response);
+            _bus.Post(MessageConsts.UpdatePointSuccess, this, response);
         }
 
         public void AddUpdatePointSuccess(ZonePositionResponse response)
         {
-            _bus.Post("112", this, response);
+            _bus.Post(MessageConsts.AddEditPointSuccess, this, response);
         }
 
         public void GoToPositionSuccess(ZonePositionResponse response)
         {
-            _bus.Post("113", this, response);
+            _bus.Post(MessageConsts.GoToPositionSuccess, this, response);
         }
 
         public void DeletePositionSuccess(ZonePositionResponse response)
         {
-            _bus.Post("114", this, response);
+            _bus.Post(MessageConsts.DeletePositionSuccess, this, response);
         }
 
         public void EraseZoneSuccess()
         {
             // Erase posts "116" and recall posts "115"; the codes do not follow method order.
-            _bus.Post("116", this, null);
+            _bus.Post(MessageConsts.EraseZoneSuccess, this, null);
         }
 
         public void RecallZoneSuccess()
         {
-            _bus.Post("115", this, null);
+            _bus.Post(MessageConsts.RecallZoneSuccess, this, null);
         }
 
         public void ExitProgrammingSuccess()
         {
-            _bus.Post("117", this, null);
+            _bus.Post(MessageConsts.ExitProgrammingSuccess, this, null);
         }
 
         public void ClearErrorSuccess(int zone, int position)
         {
             // Zone and position are posted as two separate arguments rather than one object.
-            _bus.Post("118", this, zone, position);
+            _bus.Post(MessageConsts.ClearErrorSuccess, this, zone, position);
         }
 
         public void StopPositioningSuccess(ZonePositionResponse response)
         {
-            _bus.Post("120", this, response);
+            _bus.Post(MessageConsts.StopPositioningSuccess, this, response);
         }
 
         /// <summary>
@@ -120,12 +120,12 @@ namespace Quadarix.Mobile.Core
         /// </summary>
         public void SetRevolutionSuccess(SetRevolutionsResult model)
         {
-            _bus.Post("119", this, model);
+            _bus.Post(MessageConsts.SetRevolutionsSuccess, this, model);
         }
 
         public void SubmitSensorChangeSuccess(ZoneRunTimeResponse response)
         {
-            _bus.Post("121", this, response);
+            _bus.Post(MessageConsts.SubmitSensorSuccess, this, response);
         }
 
         /// <summary>
