@@ -118,7 +118,7 @@ namespace Quadarix.Mobile.Core
                 });
             
         }
-        public async Task ConnecToPrivateNetwork(string networkName, string password, Action<bool> callback = null)
+        public async Task ConnectToPrivateNetwork(string networkName, string password, Action<bool> callback = null)
         {
             await Task.Run(async () =>
             {

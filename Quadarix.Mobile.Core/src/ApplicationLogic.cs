@@ -134,7 +134,7 @@ namespace Quadarix.Mobile.Core
             _zoneManager = zoneConcurrentQueue;
             // Each finished queue batch triggers another positioning check, which keeps the
             // polling loop going.
-            _zoneManager.DoneProcessing += DonePocessing;
+            _zoneManager.DoneProcessing += DoneProcessing;
 
             // The logger is stored in a static field, so the most recently constructed instance
             // sets it for everyone.
@@ -169,7 +169,7 @@ namespace Quadarix.Mobile.Core
             IsInRolloverMode = false;
         }
 
-        private void DonePocessing(object sender, EventArgs e)
+        private void DoneProcessing(object sender, EventArgs e)
         {
             CheckPositioning();
         }
