@@ -69,8 +69,8 @@ namespace Quadarix.Mobile.Core
                 }
                 // Id 0 asks for the current position rather than a stored point, which is why it
                 // is read only after every stored point and after any requested wait.
-                var current = await _httpClient.GetZonePosition(0);
-                returnModel.CurrentZonePoint = new ZonePoint { Id = 0, Inches = current.Distance, Angle = current.Angle };
+                var current = await _httpClient.GetZonePosition(CURRENT_POSITION);
+                returnModel.CurrentZonePoint = new ZonePoint { Id = CURRENT_POSITION, Inches = current.Distance, Angle = current.Angle };
                 Logger.Debug($"Got current position: {0} inches: {current.Distance} angle: {current.Angle}");
                 ShowZoneErrorIfPresent(current);
             },
