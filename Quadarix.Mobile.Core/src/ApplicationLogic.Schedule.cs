@@ -9,7 +9,7 @@ using Quadarix.Mobile.HttpClient;
 
 namespace Quadarix.Mobile.Core
 {
-    public partial class ApplicationLogic : Quadarix.Mobile.HttpClient.IProgress
+    public partial class ApplicationLogic : IProgress
     {
         /// <summary>
         /// Sets the zone's schedule number on the server, then shows the returned schedule. If the
