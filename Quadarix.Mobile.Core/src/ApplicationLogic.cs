@@ -134,7 +134,7 @@ namespace Quadarix.Mobile.Core
             _zoneManager = zoneConcurrentQueue;
             // Each finished queue batch triggers another positioning check, which keeps the
             // polling loop going.
-            _zoneManager.DoneProcessing += DonePocessing;
+            _zoneManager.DoneProcessing += DoneProcessing;
 
             // The logger is stored in a static field, so the most recently constructed instance
             // sets it for everyone.
@@ -169,7 +169,7 @@ namespace Quadarix.Mobile.Core
             IsInRolloverMode = false;
         }
 
-        private void DonePocessing(object sender, EventArgs e)
+        private void DoneProcessing(object sender, EventArgs e)
         {
             CheckPositioning();
         }
@@ -244,7 +244,7 @@ namespace Quadarix.Mobile.Core
         {
             Task.Run(async () =>
                 {
-                    var result = await _httpClient.SetScheduleNumberManual(CurrentServer, CurrentZones, CurrentZone, scheduleNumber);
+                    await _httpClient.SetScheduleNumberManual(CurrentServer, CurrentZones, CurrentZone, scheduleNumber);
                 });
         }
 
@@ -268,7 +268,7 @@ namespace Quadarix.Mobile.Core
             Task.Run(async () =>
                 {
                     Logger.Debug("ChangeScheduleNumber: " + scheduleNumber);
-                    var result = await _httpClient.SetScheduleNumber(CurrentServer, CurrentZones, CurrentZone, scheduleNumber);
+                    await _httpClient.SetScheduleNumber(CurrentServer, CurrentZones, CurrentZone, scheduleNumber);
                 });
         }
 
@@ -276,7 +276,7 @@ namespace Quadarix.Mobile.Core
         {
             Task.Run(async () =>
             {
-                var result = await _httpClient.SetDuration(CurrentServer, zone, mins, CurrentZone);
+                await _httpClient.SetDuration(CurrentServer, zone, mins, CurrentZone);
             });
         }
 
@@ -465,7 +465,7 @@ namespace Quadarix.Mobile.Core
                         HandleZonePositionResponse(response, (finished) =>
                         {
                             _appNav.RecallZoneSuccess();
-                        }, maxDelay: 6);
+                        }, maxDelay: Constants.MaxDelayEraseRecall);
                     }
                 });
         }
@@ -481,7 +481,7 @@ namespace Quadarix.Mobile.Core
                         HandleZonePositionResponse(response, (finished) =>
                         {
                             _appNav.EraseZoneSuccess();
-                        }, maxDelay: 6);
+                        }, maxDelay: Constants.MaxDelayEraseRecall);
                     }
                 });
         }
