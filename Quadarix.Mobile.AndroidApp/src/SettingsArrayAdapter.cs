@@ -14,7 +14,7 @@ namespace Quadarix.Mobile.AndroidApp
     }
 
     /// <summary>
-    /// Includes log out functionality
+    /// Rows of the settings list; the rollover row is left out unless showRollover is set.
     /// </summary>
     public class SettingsArrayAdapter : BaseAdapter
     {
