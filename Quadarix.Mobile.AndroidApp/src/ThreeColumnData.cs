@@ -5,7 +5,7 @@ namespace Quadarix.Mobile.AndroidApp
     /// <summary>
     /// Plain settable holder for the three text columns of a row.
     /// </summary>
-    public class MockThreeColumn : IThreeColumnData
+    public class ThreeColumnData : IThreeColumnData
     {
         public string Left { get; set; }
         public string Middle { get; set; }
