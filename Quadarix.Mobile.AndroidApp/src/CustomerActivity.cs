@@ -125,9 +125,9 @@ namespace Quadarix.Mobile.AndroidApp
 
         #region ISelectCustomerParent implementation
 
-        void ISelectCustomerParent.EditCustomer (int position)
+        void ISelectCustomerParent.EditCustomer (int id)
         {
-            Edit(position);
+            Edit(id);
         }
 
         void ISelectCustomerParent.AddCustomer ()

@@ -25,13 +25,13 @@ namespace Quadarix.Mobile.AndroidApp
         CustomerDatabase _customerDb;
 
         /// <summary>
-        /// A position below zero, the default, opens a blank form for a new customer.
+        /// An id below zero, the default, opens a blank form for a new customer.
         /// </summary>
-        public static EditCustomerFragment Create(int position = -1)
+        public static EditCustomerFragment Create(int id = -1)
         {
             var  frag = new EditCustomerFragment();
             var args = new Bundle();
-            args.PutInt(INDEX, position);
+            args.PutInt(INDEX, id);
             frag.Arguments = args;
 
             return frag;

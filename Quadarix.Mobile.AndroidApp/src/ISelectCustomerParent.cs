@@ -5,7 +5,7 @@ namespace Quadarix.Mobile.AndroidApp
     /// </summary>
     public interface ISelectCustomerParent
     {
-        void EditCustomer(int position);
+        void EditCustomer(int id);
         void AddCustomer();
         void MoveOn(int id);
     }

@@ -18,13 +18,13 @@ namespace Quadarix.Mobile.AndroidApp
         /// This button starts GoToNetworkStart.
         /// </summary>
         [InjectView(Resource.Id.rolloverControllerButton)]
-        private Button _homeNetworkText; 
+        private Button _homeNetworkButton; 
 
         /// <summary>
         /// This button starts GoToDirectStart.
         /// </summary>
         [InjectView(Resource.Id.rolloverStoreButton)]
-        private Button _quadarixController;
+        private Button _directConnectButton;
 
         private IRolloverSelectionParent _parent;
 
@@ -50,20 +50,20 @@ namespace Quadarix.Mobile.AndroidApp
         {
             var view = inflater.Inflate(Resource.Layout.rollover_selection, container, false);
             Cheeseknife.Inject(this, view);
-            _homeNetworkText.Click += _homeNetworkText_Click;
-            _quadarixController.Click += _quadarixController_Click;
+            _homeNetworkButton.Click += _homeNetworkButton_Click;
+            _directConnectButton.Click += _directConnectButton_Click;
             return view;
         }
 
 
-        void _homeNetworkText_Click(object sender, EventArgs e)
+        void _homeNetworkButton_Click(object sender, EventArgs e)
         {
             if (_parent != null)
             {
                 _parent.GoToNetworkStart();
             }
         }
-        void _quadarixController_Click(object sender, EventArgs e)
+        void _directConnectButton_Click(object sender, EventArgs e)
         {
             if (_parent != null)
             {

@@ -18,11 +18,11 @@ namespace Quadarix.Mobile.AndroidApp
         Activity activity;
         private int _current;
 
-        public ServersAdapter(Activity activity, List<IZoneList> data, int currentZone)
+        public ServersAdapter(Activity activity, List<IZoneList> data, int currentServer)
         {
             this.data = data;
             this.activity = activity;
-            _current = currentZone;
+            _current = currentServer;
         }
 
         #region implemented abstract members of BaseAdapter

@@ -30,10 +30,10 @@ namespace Quadarix.Mobile.AndroidApp
 		{
 			var result = inflater.Inflate (Resource.Layout.fragment_settings_list, container, false);
 			Cheeseknife.Inject (this, result);
-			// Zone editing support is taken from the firmware revision and passed to the adapter,
+			// Rollover support is taken from the firmware revision and passed to the adapter,
 			// which decides what it shows.
-			var isZoneEditSupported = FirmwareUtils.IsAtLeastVersionD (AppData.Instance.AppLogic.GetFirmwareInformation ()?.Rev);
-			var adapter = new SettingsArrayAdapter (Activity, isZoneEditSupported);
+			var showRollover = FirmwareUtils.IsAtLeastVersionD (AppData.Instance.AppLogic.GetFirmwareInformation ()?.Rev);
+			var adapter = new SettingsArrayAdapter (Activity, showRollover);
 			_list.Adapter = adapter;
 
 			return result;
