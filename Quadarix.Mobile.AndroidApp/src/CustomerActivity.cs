@@ -51,15 +51,15 @@ namespace Quadarix.Mobile.AndroidApp
 
             // Discovery reports back once; a null result or one without a host means no controller
             // answered, so the user is sent to Wi-Fi settings instead.
-            _deviceDiscovery = new DeviceDiscovery(this, obj =>
+            _deviceDiscovery = new DeviceDiscovery(this, serviceInfo =>
             {
                 AppData.Instance.AppLayer.DismissProgressDialog();
-                if (obj == null || obj.Host == null)
+                if (serviceInfo == null || serviceInfo.Host == null)
                 {
                     ShowNotConnectedToQuadarixNetwork();
                     return;
                 }
-                AppData.Instance.AppLogic.SetHttpBaseAddress(obj.Host.HostAddress, AppData.Instance.GetCurrentWifiNetwork(), true);
+                AppData.Instance.AppLogic.SetHttpBaseAddress(serviceInfo.Host.HostAddress, AppData.Instance.GetCurrentWifiNetwork(), true);
                 Continue();
             });
         }

@@ -24,9 +24,9 @@ namespace Quadarix.Mobile.AndroidApp
         {
             _manager = (NsdManager)context.GetSystemService(Context.NsdService);
             _callback = callback;
-            _listener = new ResolveListener(obj =>
+            _listener = new ResolveListener(serviceInfo =>
             {
-                HandleResolved(obj);
+                HandleResolved(serviceInfo);
             });
         }
 

@@ -115,7 +115,7 @@ namespace Quadarix.Mobile.AndroidApp
         {
             // The callback's result is not checked. The state is reset and the result screen is
             // shown either way.
-            AppData.Instance.AppLogic.RolloverToAccessPoint(obj => RunOnUiThread(() =>
+            AppData.Instance.AppLogic.RolloverToAccessPoint(success => RunOnUiThread(() =>
             {
                 AppData.Instance.AppLogic.ResetRolloverState();
                 GoToFragment(new RolloverDirectConnectResultFragment());

@@ -112,7 +112,7 @@ namespace Quadarix.Mobile.AndroidApp
         /// A null service info means discovery found nothing. The state is set here and the views
         /// are updated on the UI thread.
         /// </summary>
-        private void DeviceFound(NsdServiceInfo obj)
+        private void DeviceFound(NsdServiceInfo serviceInfo)
         {
             // Results can arrive after the activity has gone, and then they are ignored.
             if (this.Activity == null || this.Activity.IsFinishing)
@@ -120,7 +120,7 @@ namespace Quadarix.Mobile.AndroidApp
                 return;
             }
 
-            if (obj == null)
+            if (serviceInfo == null)
             {
                 _currentState = CurrentState.Failed;
                 this.Activity.RunOnUiThread(SetStateFailed);
@@ -131,7 +131,7 @@ namespace Quadarix.Mobile.AndroidApp
             _currentState = CurrentState.Success;
             
             // Points HTTP calls at the controller's address on the current Wi-Fi network.
-            AppData.Instance.AppLogic.SetHttpBaseAddress(obj.Host.HostAddress, AppData.Instance.GetCurrentWifiNetwork(), true);
+            AppData.Instance.AppLogic.SetHttpBaseAddress(serviceInfo.Host.HostAddress, AppData.Instance.GetCurrentWifiNetwork(), true);
             this.Activity.RunOnUiThread(SetStateSucceeded);
         }
 
@@ -228,9 +228,9 @@ namespace Quadarix.Mobile.AndroidApp
             // Compares the parent's expected name with the current network name by exact string
             // equality.
             var ssid = _parent.GetWifiNetwork();
-            var boolean = ssid == AppData.Instance.GetCurrentWifiNetwork();
-            AppData.Instance.Log("IsOnCorrectWifiNetwork: "+ boolean + " network: "+ AppData.Instance.GetCurrentWifiNetwork());
-            return boolean;
+            var isCorrect = ssid == AppData.Instance.GetCurrentWifiNetwork();
+            AppData.Instance.Log("IsOnCorrectWifiNetwork: "+ isCorrect + " network: "+ AppData.Instance.GetCurrentWifiNetwork());
+            return isCorrect;
         }
     }
 

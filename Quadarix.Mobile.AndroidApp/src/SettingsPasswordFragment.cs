@@ -87,13 +87,13 @@ namespace Quadarix.Mobile.AndroidApp
         /// </summary>
         private void ShowEditDialog(int? positionId = null)
         {
-            Dialog temp = new Dialog(Activity);
-            temp.SetContentView(Resource.Layout.wifi_picker);
-            temp.SetTitle(Activity.GetString(Resource.String.firsttimedialog_title));
-            EditText ssid = temp.FindViewById<EditText>(Resource.Id.title);
-            EditText password = temp.FindViewById<EditText>(Resource.Id.message);
-            CheckBox showPassword = temp.FindViewById<CheckBox>(Resource.Id.show_password);
-            Button button = temp.FindViewById<Button>(Resource.Id.connect);
+            Dialog dialog = new Dialog(Activity);
+            dialog.SetContentView(Resource.Layout.wifi_picker);
+            dialog.SetTitle(Activity.GetString(Resource.String.firsttimedialog_title));
+            EditText ssid = dialog.FindViewById<EditText>(Resource.Id.title);
+            EditText password = dialog.FindViewById<EditText>(Resource.Id.message);
+            CheckBox showPassword = dialog.FindViewById<CheckBox>(Resource.Id.show_password);
+            Button button = dialog.FindViewById<Button>(Resource.Id.connect);
             if (positionId.HasValue)
             {
                 ssid.Text = _list.ElementAt(positionId.Value).Address;
@@ -134,9 +134,9 @@ namespace Quadarix.Mobile.AndroidApp
                                 }
                                 _manager.Save(_list);
                                 RefreshList();
-                                temp.Dismiss();
+                                dialog.Dismiss();
                             };
-            temp.Show();
+            dialog.Show();
         }
 
         public override void OnDestroy()

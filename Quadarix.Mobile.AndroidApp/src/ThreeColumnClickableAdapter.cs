@@ -55,14 +55,14 @@ namespace Quadarix.Mobile.AndroidApp
 		{
 			var view = convertView ?? activity.LayoutInflater.Inflate(Resource.Layout.row_3_col_clickable_list, parent, false);
 
-			var text = data[position];
+			var item = data[position];
 			var middleView = view.FindViewById<TextView>(Resource.Id.middle);
 			var rightView = view.FindViewById<TextView>(Resource.Id.right);
 			var leftView = view.FindViewById<TextView>(Resource.Id.left);
 
-			middleView.Text = text.Middle;
-			rightView.Text = text.Right;
-			leftView.Text = text.Left;
+			middleView.Text = item.Middle;
+			rightView.Text = item.Right;
+			leftView.Text = item.Left;
 
 			// Each cell carries the row index as a tag, which its click handler reads.
 			leftView.Tag = position.ToString ();

@@ -7,11 +7,11 @@ namespace Quadarix.Mobile.AndroidApp
 {
     public static class ViewUtils
     {
-        public static Android.Widget.TextView GenerateTextView(Activity activity, String str, Color color)
+        public static Android.Widget.TextView GenerateTextView(Activity activity, String text, Color color)
         {
             Android.Widget.TextView view = new Android.Widget.TextView(activity)
                    {
-                       Text = str, 
+                       Text = text, 
                        Gravity = Android.Views.GravityFlags.Center, 
                    };
             view.SetTextColor(color);
