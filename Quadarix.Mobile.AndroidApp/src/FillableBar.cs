@@ -94,7 +94,7 @@ namespace Quadarix.Mobile.AndroidApp
         {
             // Level is a percentage of the drawable width: a 400 px width at level 50 fills 200
             // px.
-            var batteryLevel = (float)(batteryWidth / (float)MAX) * _currentLevel;
+            var batteryLevel = batteryWidth / (float)MAX * _currentLevel;
 
             using (var fillPaint = GeneratePaint(Paint.Style.Fill, FillColor))
             {

@@ -131,8 +131,7 @@ namespace Quadarix.Mobile.AndroidApp
 
         public bool IsConnectedToQuadarixNetwork()
         {
-            var currentNetwork = AppData.Instance.GetCurrentWifiNetwork();
-            return AppData.Instance.AppLogic.IsConnectedToQuadarix(currentNetwork);
+            return AppData.Instance.AppLogic.IsConnectedToQuadarix(AppData.Instance.GetCurrentWifiNetwork());
         }
 
         public void Done()

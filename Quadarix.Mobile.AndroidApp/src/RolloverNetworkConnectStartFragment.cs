@@ -106,8 +106,7 @@ namespace Quadarix.Mobile.AndroidApp
             }
             // Lists each scan result's SSID in the order the scan reported them.
             var networks = _wifiManager.ScanResults.Select(x => x.Ssid).ToList();
-            var adapter = new ArrayAdapter<string>(Activity, Android.Resource.Layout.SelectDialogItem, networks);
-            _ssidEdit.Adapter = adapter;
+            _ssidEdit.Adapter = new ArrayAdapter<string>(Activity, Android.Resource.Layout.SelectDialogItem, networks);
         }
     }
 }

@@ -52,7 +52,7 @@ namespace Quadarix.Mobile.AndroidApp
         public override void OnActivityCreated(Bundle savedInstanceState)
         {
             base.OnActivityCreated(savedInstanceState);
-            _wifiManager = (Android.Net.Wifi.WifiManager)Application.Context.GetSystemService("wifi");
+            _wifiManager = (Android.Net.Wifi.WifiManager)Application.Context.GetSystemService(Context.WifiService);
 
             _wifiChangeListener = new WifiChangeListener();
             _wifiChangeListener.ChangeCallback = HandleWifiChange;

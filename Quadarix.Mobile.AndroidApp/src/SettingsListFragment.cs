@@ -33,8 +33,7 @@ namespace Quadarix.Mobile.AndroidApp
 			// Rollover support is taken from the firmware revision and passed to the adapter,
 			// which decides what it shows.
 			var showRollover = FirmwareUtils.IsAtLeastVersionD (AppData.Instance.AppLogic.GetFirmwareInformation ()?.Rev);
-			var adapter = new SettingsArrayAdapter (Activity, showRollover);
-			_list.Adapter = adapter;
+			_list.Adapter = new SettingsArrayAdapter (Activity, showRollover);
 
 			return result;
 		}

@@ -5,7 +5,6 @@ using Android.Views;
 using Android.Widget;
 using Quadarix.Mobile.ViewModels;
 using Java.Lang;
-using Quadarix.Mobile.AndroidApp.Resources;
 
 namespace Quadarix.Mobile.AndroidApp
 {
@@ -55,7 +54,7 @@ namespace Quadarix.Mobile.AndroidApp
             var view = convertView
                        ??
                        activity.LayoutInflater.Inflate(
-                           endWeighted ? R.Layout.ThreeColumnRowLargeEnd : R.Layout.ThreeColumnRow,
+                           endWeighted ? Resource.Layout.ThreeColumnRowLargeEnd : Resource.Layout.ThreeColumnRow,
                            parent, false);
             var item = data[position];
 
@@ -67,11 +66,11 @@ namespace Quadarix.Mobile.AndroidApp
             // carry the highlight from the row it showed before.
             view.SetBackgroundResource(_currentPosition.HasValue && position == _currentPosition.Value
                 ? Resource.Color.theme_material_main_color
-                : R.Color.theme_white);
+                : Resource.Color.theme_white);
 
             var color = _currentPosition.HasValue && position == _currentPosition.Value
-                    ? Application.Context.Resources.GetColor(R.Color.theme_white)
-                    : Application.Context.Resources.GetColor(R.Color.theme_black);
+                    ? Application.Context.Resources.GetColor(Resource.Color.theme_white)
+                    : Application.Context.Resources.GetColor(Resource.Color.theme_black);
 
             view.FindViewById<TextView>(Resource.Id.txtLeft).SetTextColor(color);
             view.FindViewById<TextView>(Resource.Id.txtMiddle).SetTextColor(color);
