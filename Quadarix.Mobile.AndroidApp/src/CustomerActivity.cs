@@ -169,8 +169,8 @@ namespace Quadarix.Mobile.AndroidApp
                 return;
             }
 
-            // Not on a controller network, so search for the controller, allowing the discovery
-            // call a limit of 5.
+            // Not on a controller network, so search for the controller, giving up after 5
+            // seconds.
             if (wifinetwork != null && !AppData.Instance.AppLogic.IsConnectedToQuadarix(wifinetwork))
             {
                 AppData.Instance.AppLayer.ShowProgressDialog("Searching for QuadaRix Device",  false);

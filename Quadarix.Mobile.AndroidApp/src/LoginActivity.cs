@@ -31,7 +31,7 @@ namespace Quadarix.Mobile.AndroidApp
 		}
 		#endregion
 
-		#region constructors
+		#region lifecycle
 
 		protected override void OnCreate (Bundle bundle)
 		{

@@ -169,7 +169,7 @@ namespace Quadarix.Mobile.AndroidApp
             AppData.Instance.Log("Parent not equal. Needs wifi change");
             _currentState = CurrentState.Searching;
             SetStateSearchingForDevice();
-            // The argument 5 is passed through to StartDiscovering as given.
+            // Gives up after 5 seconds.
             _deviceDiscovery.StartDiscovering(5);
         }
 
