@@ -133,10 +133,10 @@ namespace Quadarix.Mobile.AndroidApp
         public Android.Net.Uri GetErrorLog()
         {
             var internalStorage = Application.Context.GetFileStreamPath(GetLogFilename());
-            var Root = Android.OS.Environment.ExternalStorageDirectory.AbsolutePath;
-            Root = System.IO.Path.Combine(Root, "quadarix.txt");
+            var path = Android.OS.Environment.ExternalStorageDirectory.AbsolutePath;
+            path = System.IO.Path.Combine(path, "quadarix.txt");
 
-            StreamWriter outputStreamWriter = System.IO.File.CreateText(Root);
+            StreamWriter outputStreamWriter = System.IO.File.CreateText(path);
 
             using (StreamReader streamReader = new StreamReader(Application.Context.OpenFileInput(GetLogFilename())))
             {
@@ -145,7 +145,7 @@ namespace Quadarix.Mobile.AndroidApp
                 outputStreamWriter.Dispose();
             }
 
-            return Android.Net.Uri.FromFile(new Java.IO.File(Root));
+            return Android.Net.Uri.FromFile(new Java.IO.File(path));
         }
 
         public string GetCurrentWifiNetwork()
