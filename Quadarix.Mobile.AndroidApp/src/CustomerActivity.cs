@@ -51,15 +51,15 @@ namespace Quadarix.Mobile.AndroidApp
 
             // Discovery reports back once; a null result or one without a host means no controller
             // answered, so the user is sent to Wi-Fi settings instead.
-            _deviceDiscovery = new DeviceDiscovery(this, obj =>
+            _deviceDiscovery = new DeviceDiscovery(this, serviceInfo =>
             {
                 AppData.Instance.AppLayer.DismissProgressDialog();
-                if (obj == null || obj.Host == null)
+                if (serviceInfo == null || serviceInfo.Host == null)
                 {
                     ShowNotConnectedToQuadarixNetwork();
                     return;
                 }
-                AppData.Instance.AppLogic.SetHttpBaseAddress(obj.Host.HostAddress, AppData.Instance.GetCurrentWifiNetwork(), true);
+                AppData.Instance.AppLogic.SetHttpBaseAddress(serviceInfo.Host.HostAddress, AppData.Instance.GetCurrentWifiNetwork(), true);
                 Continue();
             });
         }
@@ -125,9 +125,9 @@ namespace Quadarix.Mobile.AndroidApp
 
         #region ISelectCustomerParent implementation
 
-        void ISelectCustomerParent.EditCustomer (int position)
+        void ISelectCustomerParent.EditCustomer (int id)
         {
-            Edit(position);
+            Edit(id);
         }
 
         void ISelectCustomerParent.AddCustomer ()
@@ -169,8 +169,8 @@ namespace Quadarix.Mobile.AndroidApp
                 return;
             }
 
-            // Not on a controller network, so search for the controller, allowing the discovery
-            // call a limit of 5.
+            // Not on a controller network, so search for the controller, giving up after 5
+            // seconds.
             if (wifinetwork != null && !AppData.Instance.AppLogic.IsConnectedToQuadarix(wifinetwork))
             {
                 AppData.Instance.AppLayer.ShowProgressDialog("Searching for QuadaRix Device",  false);
