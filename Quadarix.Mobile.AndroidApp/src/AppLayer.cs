@@ -37,7 +37,6 @@ namespace Quadarix.Mobile.AndroidApp
 
         public void UpdateContext(Activity activity)
         {
-            _activity = null;
             _activity = activity;
         }
 
@@ -169,11 +168,9 @@ namespace Quadarix.Mobile.AndroidApp
             if (_activity == null)
                 return;
 
-            var view = _activity.FindViewById(Android.Resource.Id.Content);
             _activity.RunOnUiThread(() =>
                 {
-                    var snackbar = Toast.MakeText(_activity, message, ToastLength.Long);
-                    snackbar.Show();
+                    Toast.MakeText(_activity, message, ToastLength.Long).Show();
                 }
             );
         }

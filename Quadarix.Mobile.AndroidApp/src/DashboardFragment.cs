@@ -122,8 +122,8 @@ namespace Quadarix.Mobile.AndroidApp
                         _lastWateringDay.Text = string.Format(Application.Context.GetString(Resource.String.next_watered_day), model.LastWateringDay.ToString());
                         // Scale is 10000 gallons for a full bar, so 2500 gallons gives 25; more
                         // than 10000 gives a value above 100.
-                        var progress = (int)(((float)model.GallonsUsed / (float)10000) * 100);
-                        var progressruntime = (int)2;
+                        var progress = (int)(((float)model.GallonsUsed / 10000) * 100);
+                        var progressruntime = 2;
 
                         _gallonsUsedBar.Init(Resource.String.gallons_used_onlast7days, progress, model.GallonsUsed.ToString(), true);
                         _runTimeBar.Init(Resource.String.runtime_amount, progressruntime, Utils.GetRunTimeDisplay(model.RuntimeMinutes), false);

@@ -190,8 +190,7 @@ namespace Quadarix.Mobile.AndroidApp
             _scheduleNumbers = new RadioButton[]{ _scheduleNumber0, _scheduleNumber1, _scheduleNumber2, _scheduleNumber3 };
             for (int i = 0; i < _scheduleNumbers.Length; i++)
             {
-                var _item = _scheduleNumbers[i];
-                _item.Click += RadioButtonClicked;
+                _scheduleNumbers[i].Click += RadioButtonClicked;
             }
 
             if (ShowServerSelectPrompt(false, true) && ShowZoneSelectPrompt(false))
@@ -232,8 +231,7 @@ namespace Quadarix.Mobile.AndroidApp
             {
                 // Index in _scheduleNumbers is the schedule number sent.
                 for (int i = 0; i < _scheduleNumbers.Length; i++) {
-                    var _item = _scheduleNumbers[i];
-                    if (sender == _item) {
+                    if (sender == _scheduleNumbers[i]) {
                         _parent.SubmitScheduleNumberChange(i);
                     }
                 }

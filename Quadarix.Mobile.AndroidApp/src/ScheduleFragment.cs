@@ -230,12 +230,10 @@ namespace Quadarix.Mobile.AndroidApp
 
             AppLayer.ShowSingleChoiceDialog(Activity, title, revs, result =>
             {
-                int revIndex = result;
-
                 // The dialog index is passed as the turn count, so the two ranges have to stay the
                 // same.
                 _revsListPosition = position;
-                _parent.SetRevolutions(_model.SprinklerInformation.ElementAt(position).Zone, revIndex);
+                _parent.SetRevolutions(_model.SprinklerInformation.ElementAt(position).Zone, result);
 
             }, false);
         }

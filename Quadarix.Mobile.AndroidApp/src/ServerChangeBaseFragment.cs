@@ -163,7 +163,7 @@ namespace Quadarix.Mobile.AndroidApp
             // ChangeServer runs off the UI thread. UI work is sent back with RunOnUiThread, and
             // only while the fragment is still attached.
             Task.Run(async () => {
-                var result = await AppData.Instance.AppLogic.ChangeServer(id);
+                await AppData.Instance.AppLogic.ChangeServer(id);
                 if (IsFragmentStateValid())
                 {
                     Activity.RunOnUiThread(() =>

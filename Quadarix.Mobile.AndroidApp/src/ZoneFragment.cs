@@ -519,7 +519,6 @@ namespace Quadarix.Mobile.AndroidApp
 					UpdateFromCurrentPosition ();
 				}
 
-				_adapter = null;
 				_adapter = new ThreeColumnListAdapter (Activity, _model.Points.Cast<IThreeColumnData> ().ToList (), false, _model.GetCurrentPositionIfAny ()); 
 				_listview.Adapter = _adapter;
 				var position = _model.GetCurrentPositionIfAny ();
