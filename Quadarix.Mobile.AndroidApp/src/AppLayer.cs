@@ -27,7 +27,7 @@ namespace Quadarix.Mobile.AndroidApp
     {
         Activity _activity;
         ProgressDialog _dialog;
-        ProgressDialog _indeterminantDialog;
+        ProgressDialog _countdownDialog;
         AlertDialog _errorDialog;
         AlertDialog _notConnectedDialog;
         AlertDialog _unknownErrorDialog;
@@ -51,11 +51,11 @@ namespace Quadarix.Mobile.AndroidApp
             
             _activity.RunOnUiThread(() =>
                 {
-                    if (_indeterminantDialog != null)
+                    if (_countdownDialog != null)
                     {
-                        _indeterminantDialog.Dismiss();
-                        _indeterminantDialog.Dispose();
-                        _indeterminantDialog = null;
+                        _countdownDialog.Dismiss();
+                        _countdownDialog.Dispose();
+                        _countdownDialog = null;
                     }
 
                     // Disposing the old timer stops a previous countdown from also firing its
@@ -71,15 +71,15 @@ namespace Quadarix.Mobile.AndroidApp
                         DismissProgressDialog();
                     }
 
-                    _indeterminantDialog = new ProgressDialog(_activity);
-                    _indeterminantDialog.SetProgressStyle(ProgressDialogStyle.Horizontal);
-                    _indeterminantDialog.SetMessage(string.Format(Application.Context.GetString(Resource.String.progress_rebooting), seconds));
-                    _indeterminantDialog.SetProgressNumberFormat(string.Format (Application.Context.GetString (Resource.String.progress_percent_format), seconds.ToString ()));
-                    _indeterminantDialog.SetProgressPercentFormat(null);
-                    _indeterminantDialog.SetCancelable(false);                   
-                    _indeterminantDialog.Indeterminate = false;
-                    _indeterminantDialog.Max = seconds;
-                    _indeterminantDialog.Show();
+                    _countdownDialog = new ProgressDialog(_activity);
+                    _countdownDialog.SetProgressStyle(ProgressDialogStyle.Horizontal);
+                    _countdownDialog.SetMessage(string.Format(Application.Context.GetString(Resource.String.progress_rebooting), seconds));
+                    _countdownDialog.SetProgressNumberFormat(string.Format (Application.Context.GetString (Resource.String.progress_percent_format), seconds.ToString ()));
+                    _countdownDialog.SetProgressPercentFormat(null);
+                    _countdownDialog.SetCancelable(false);                   
+                    _countdownDialog.Indeterminate = false;
+                    _countdownDialog.Max = seconds;
+                    _countdownDialog.Show();
 
                     // Ticks once a second, starting one second from now; the state object carries
                     // the count and the callback.
@@ -105,15 +105,15 @@ namespace Quadarix.Mobile.AndroidApp
 
             _activity.RunOnUiThread(() =>
                 {
-                    if (_indeterminantDialog != null && _indeterminantDialog.IsShowing)
+                    if (_countdownDialog != null && _countdownDialog.IsShowing)
                     {
                         // The callback fires on the tick after Count passes MaxDelay, so for 10
                         // seconds that is the 11th tick.
                         if (wrapper.Count > wrapper.MaxDelay)
                         {
-                            _indeterminantDialog.Dismiss();
-                            _indeterminantDialog.Dispose();
-                            _indeterminantDialog = null;
+                            _countdownDialog.Dismiss();
+                            _countdownDialog.Dispose();
+                            _countdownDialog = null;
 
                             _timer.Dispose();
                             _timer = null;
@@ -127,7 +127,7 @@ namespace Quadarix.Mobile.AndroidApp
                         }
                         else
                         {
-                            _indeterminantDialog.Progress = wrapper.Count;
+                            _countdownDialog.Progress = wrapper.Count;
                         }
                     }
                     else
@@ -516,7 +516,7 @@ namespace Quadarix.Mobile.AndroidApp
                 }
             );
 
-            builder.SetPositiveButton(activity.GetString(Resource.String.done), delegate(object sz, DialogClickEventArgs o){});
+            builder.SetPositiveButton(activity.GetString(Resource.String.done), delegate(object sender, DialogClickEventArgs e){});
 
             activity.RunOnUiThread(() =>
                 {
@@ -540,7 +540,7 @@ namespace Quadarix.Mobile.AndroidApp
 
             // Unlike ShowMultipleChoiceDialog, the selection is reported once, when the user
             // confirms.
-            builder.SetPositiveButton(activity.GetString(Resource.String.yes), (sz, o)=>
+            builder.SetPositiveButton(activity.GetString(Resource.String.yes), (sender, e)=>
             {
                 if (callback != null)
                     callback(selected);
@@ -561,11 +561,11 @@ namespace Quadarix.Mobile.AndroidApp
             return GetStringResourceByName(key);
         }
 
-        private string GetStringResourceByName(string aString)
+        private string GetStringResourceByName(string name)
         {
             String packageName = Application.Context.PackageName;
             // GetIdentifier returns 0 for an unknown key, and GetString then throws.
-            int resId = Application.Context.Resources.GetIdentifier(aString, "string", packageName);
+            int resId = Application.Context.Resources.GetIdentifier(name, "string", packageName);
             return Application.Context.Resources.GetString(resId);
         }
 
