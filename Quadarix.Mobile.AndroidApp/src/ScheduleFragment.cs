@@ -223,9 +223,9 @@ namespace Quadarix.Mobile.AndroidApp
             // turns gives 0.55.
             string[] revs = Enumerable.Range(0, 99).Select<int, string>(x =>
                 {
-                    var result = x == 1 ? Application.Context.GetString(Resource.String.schedule_x1rev_format) : Application.Context.GetString(Resource.String.schedule_xrevs_format);
+                    var format = x == 1 ? Application.Context.GetString(Resource.String.schedule_x1rev_format) : Application.Context.GetString(Resource.String.schedule_xrevs_format);
                     // Index 1 takes the singular format string.
-                    return string.Format(result, x, x * 0.055);
+                    return string.Format(format, x, x * 0.055);
                 }).ToArray();
 
             AppLayer.ShowSingleChoiceDialog(Activity, title, revs, result =>

@@ -26,7 +26,7 @@ namespace Quadarix.Mobile.AndroidApp
         /// Eight zone spinners, in order; index i here matches index i of a server's Zones when the
         /// dialog is filled and when the zone list is saved.
         /// </summary>
-        private static int[] Checkboxes = new[]
+        private static int[] ZoneSpinners = new[]
         {
             Resource.Id.spnOption1,
             Resource.Id.spnOption2,
@@ -210,16 +210,16 @@ namespace Quadarix.Mobile.AndroidApp
             sensorOption.Adapter = adapter;
 
             var address = _currentEditDialog.FindViewById<EditText>(Resource.Id.txtAddress);
-            var zones = new Spinner[Checkboxes.Length];
+            var zones = new Spinner[ZoneSpinners.Length];
 
-            var adapter2 = ArrayAdapter.CreateFromResource(Activity, R.Array.ServerZones, Android.Resource.Layout.SimpleSpinnerItem);
+            var zoneAdapter = ArrayAdapter.CreateFromResource(Activity, R.Array.ServerZones, Android.Resource.Layout.SimpleSpinnerItem);
 
-            adapter2.SetDropDownViewResource(Android.Resource.Layout.SimpleSpinnerDropDownItem);
+            zoneAdapter.SetDropDownViewResource(Android.Resource.Layout.SimpleSpinnerDropDownItem);
 
             for (var i = 0; i < zones.Length; i++)
             {
-                zones[i] = _currentEditDialog.FindViewById<Spinner>(Checkboxes[i]);
-                zones[i].Adapter = adapter2;
+                zones[i] = _currentEditDialog.FindViewById<Spinner>(ZoneSpinners[i]);
+                zones[i].Adapter = zoneAdapter;
             }
 
             // Editing fills the controls from the server, zones it lacks as None; a new server

@@ -108,7 +108,7 @@ namespace Quadarix.Mobile.AndroidApp
 				(button) => { 
 				Increment (false);
 				},
-				(Button, isLongPress) => {
+				(button, isLongPress) => {
 			}));
 
 

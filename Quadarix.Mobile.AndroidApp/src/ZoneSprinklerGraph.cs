@@ -177,7 +177,7 @@ namespace Quadarix.Mobile.AndroidApp
             x -= circleRadius/2;
             y -= circleRadius/2;
             CircularGraph.CirclePoint point = new CircularGraph.CirclePoint(Context);
-            RelativeLayout.LayoutParams temp = new RelativeLayout.LayoutParams(circleRadius, circleRadius);
+            RelativeLayout.LayoutParams layoutParams = new RelativeLayout.LayoutParams(circleRadius, circleRadius);
             // The origin dot gets no drawable set here, so its look comes from the CirclePoint's
             // own default.
             if (isSelected)
@@ -188,9 +188,9 @@ namespace Quadarix.Mobile.AndroidApp
             {
                 point.SetBackgroundResource(Resource.Drawable.circle_unselected_point);
             }
-            temp.LeftMargin = x;
-            temp.TopMargin = y;
-            point.LayoutParameters = temp;
+            layoutParams.LeftMargin = x;
+            layoutParams.TopMargin = y;
+            point.LayoutParameters = layoutParams;
             AddView(point);
         }
 
