@@ -166,15 +166,15 @@ namespace Quadarix.Mobile.AndroidApp
                     break;
                 case 4:
                     var manual = new ManualFragment();
-                    var manualTransition = this.SupportFragmentManager.BeginTransaction();
-                    manualTransition.Replace(Resource.Id.content_frame, manual, TAG_MANUAL);
-                    manualTransition.CommitAllowingStateLoss();
+                    var manualTransaction = this.SupportFragmentManager.BeginTransaction();
+                    manualTransaction.Replace(Resource.Id.content_frame, manual, TAG_MANUAL);
+                    manualTransaction.CommitAllowingStateLoss();
                     break;
                 case 5:
                     var settings = new SettingsListFragment();
-                    var settingsTransition = this.SupportFragmentManager.BeginTransaction();
-                    settingsTransition.Replace(Resource.Id.content_frame, settings, TAG_SETTINGS_LIST);
-                    settingsTransition.CommitAllowingStateLoss();
+                    var settingsTransaction = this.SupportFragmentManager.BeginTransaction();
+                    settingsTransaction.Replace(Resource.Id.content_frame, settings, TAG_SETTINGS_LIST);
+                    settingsTransaction.CommitAllowingStateLoss();
                     break;
             }
 
