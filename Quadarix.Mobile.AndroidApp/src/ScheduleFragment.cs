@@ -223,19 +223,17 @@ namespace Quadarix.Mobile.AndroidApp
             // turns gives 0.55.
             string[] revs = Enumerable.Range(0, 99).Select<int, string>(x =>
                 {
-                    var result = x == 1 ? Application.Context.GetString(Resource.String.schedule_x1rev_format) : Application.Context.GetString(Resource.String.schedule_xrevs_format);
+                    var format = x == 1 ? Application.Context.GetString(Resource.String.schedule_x1rev_format) : Application.Context.GetString(Resource.String.schedule_xrevs_format);
                     // Index 1 takes the singular format string.
-                    return string.Format(result, x, x * 0.055);
+                    return string.Format(format, x, x * 0.055);
                 }).ToArray();
 
             AppLayer.ShowSingleChoiceDialog(Activity, title, revs, result =>
             {
-                int revIndex = result;
-
                 // The dialog index is passed as the turn count, so the two ranges have to stay the
                 // same.
                 _revsListPosition = position;
-                _parent.SetRevolutions(_model.SprinklerInformation.ElementAt(position).Zone, revIndex);
+                _parent.SetRevolutions(_model.SprinklerInformation.ElementAt(position).Zone, result);
 
             }, false);
         }
