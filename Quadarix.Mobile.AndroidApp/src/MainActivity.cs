@@ -486,113 +486,113 @@ namespace Quadarix.Mobile.AndroidApp
         }
 
         /// <summary>
-        /// The string keys "100" to "120" are the event ids the senders publish under; a key has to
+        /// The MessageConsts keys are the event ids the senders publish under; a key has to
         /// match on both sides, or the result is never delivered.
         /// </summary>
         private void RegisterHandlers()
         {
-            this.DashboardEventHandler = new MessageBusEventHandler("100", (sender, eventData) =>
+            this.DashboardEventHandler = new MessageBusEventHandler(MessageConsts.LoadDashboardEvent, (sender, eventData) =>
             {
                 this.HandleDashboardLoaded(eventData);
             });
 
-            this.ScheduleEventHandler = new MessageBusEventHandler("101", (sender, eventData) =>
+            this.ScheduleEventHandler = new MessageBusEventHandler(MessageConsts.LoadScheduleEvent, (sender, eventData) =>
             {
                 this.HandleScheduleLoaded(eventData);
             });
 
-            this.ManualEventHandler = new MessageBusEventHandler("102", (sender, eventData) =>
+            this.ManualEventHandler = new MessageBusEventHandler(MessageConsts.LoadManualEvent, (sender, eventData) =>
             {
                 this.HandleManualLoaded(eventData);
             });
 
-            this.ZoneEventHandler = new MessageBusEventHandler("103", (sender, eventData) =>
+            this.ZoneEventHandler = new MessageBusEventHandler(MessageConsts.LoadZoneEvent, (sender, eventData) =>
             {
                 this.HandleZoneLoaded(eventData);
             });
 
-            this.ServersEventHandler = new MessageBusEventHandler("104", (sender, eventData) =>
+            this.ServersEventHandler = new MessageBusEventHandler(MessageConsts.LoadServersEvent, (sender, eventData) =>
             {
                 this.HandleServersLoaded(eventData);
             });
 
-            this.CalibrationEventHandler = new MessageBusEventHandler("105", (sender, eventData) =>
+            this.CalibrationEventHandler = new MessageBusEventHandler(MessageConsts.LoadCalibrationEvent, (sender, eventData) =>
             {
                 this.HandleCalibrationLoaded(eventData);
             });
 
-            this.AddServerSuccessHandler = new MessageBusEventHandler("106", (sender, eventData) =>
+            this.AddServerSuccessHandler = new MessageBusEventHandler(MessageConsts.AddServerSuccessEvent, (sender, eventData) =>
             {
                 this.HandleAddServerSuccess(eventData);
             });
 
-            this.DeleteServerSuccessHandler = new MessageBusEventHandler("107", (sender, eventData) =>
+            this.DeleteServerSuccessHandler = new MessageBusEventHandler(MessageConsts.DeleteServerSuccessEvent, (sender, eventData) =>
             {
                 this.HandleDeleteServerSuccess(eventData);
             });
 
-            this.EditServerSuccessHandler = new MessageBusEventHandler("108", (sender, eventData) =>
+            this.EditServerSuccessHandler = new MessageBusEventHandler(MessageConsts.EditServerSuccessEvent, (sender, eventData) =>
             {
                 this.HandleEditServerSuccess(eventData);
             });
 
-            this.SubmitManualChangeSuccessHandler = new MessageBusEventHandler("109", (sender, eventData) =>
+            this.SubmitManualChangeSuccessHandler = new MessageBusEventHandler(MessageConsts.SubmitManualChangeSuccessEvent, (sender, eventData) =>
             {
                 this.HandleManualChangeSuccess(eventData);
             });
 
-            this.LoadPositionSuccessHandler = new MessageBusEventHandler("110", (sender, eventData) =>
+            this.LoadPositionSuccessHandler = new MessageBusEventHandler(MessageConsts.LoadPositionSuccess, (sender, eventData) =>
             {
                 this.HandleLoadPositionSuccess(eventData);
             });
 
-            this.UpdatePointSuccessHandler = new MessageBusEventHandler("111", (sender, eventData) =>
+            this.UpdatePointSuccessHandler = new MessageBusEventHandler(MessageConsts.UpdatePointSuccess, (sender, eventData) =>
             {
                 this.HandleUpdatePositionSuccess(eventData);
             });
 
-            this.AddEditPointSuccessHandler = new MessageBusEventHandler("112", (sender, eventData) =>
+            this.AddEditPointSuccessHandler = new MessageBusEventHandler(MessageConsts.AddEditPointSuccess, (sender, eventData) =>
             {
                 this.HandleAddEditPositionSucess(eventData);
             });
 
-            this.GoToPositionSuccessHandler = new MessageBusEventHandler("113", (sender, eventData) =>
+            this.GoToPositionSuccessHandler = new MessageBusEventHandler(MessageConsts.GoToPositionSuccess, (sender, eventData) =>
             {
                 this.HandleGoToPositionSuccess(eventData);
             });
 
-            this.DeletePositionSuccessHandler = new MessageBusEventHandler("114", (sender, eventData) =>
+            this.DeletePositionSuccessHandler = new MessageBusEventHandler(MessageConsts.DeletePositionSuccess, (sender, eventData) =>
             {
                 this.HandleDeletePositionSuccess(eventData);
             });
 
             // These four handlers ignore the payload and only signal success.
-            this.RecallZoneSuccess = new MessageBusEventHandler("115", (sender, eventData) =>
+            this.RecallZoneSuccess = new MessageBusEventHandler(MessageConsts.RecallZoneSuccess, (sender, eventData) =>
             {
                 this.HandleRecallZoneSuccess();
             });
 
-            this.EraseZoneSuccess = new MessageBusEventHandler("116", (sender, eventData) =>
+            this.EraseZoneSuccess = new MessageBusEventHandler(MessageConsts.EraseZoneSuccess, (sender, eventData) =>
             {
                 this.HandleEraseZoneSuccess();
             });
 
-            this.ExitProgrammingSuccess = new MessageBusEventHandler("117", (sender, eventData) =>
+            this.ExitProgrammingSuccess = new MessageBusEventHandler(MessageConsts.ExitProgrammingSuccess, (sender, eventData) =>
             {
                 this.HandleExitProgrammingSuccess();
             });
 
-            this.ClearErrorSuccess = new MessageBusEventHandler("118", (sender, eventData) =>
+            this.ClearErrorSuccess = new MessageBusEventHandler(MessageConsts.ClearErrorSuccess, (sender, eventData) =>
             {
                 this.HandleClearErrorSuccess(eventData);
             });
 
-            this.SetRevolutionsSuccess = new MessageBusEventHandler("119", (sender, eventData) =>
+            this.SetRevolutionsSuccess = new MessageBusEventHandler(MessageConsts.SetRevolutionsSuccess, (sender, eventData) =>
             {
                 this.HandleSetRevolutionsSuccess(eventData);
             });
 
-            this.StopPositioningSuccess = new MessageBusEventHandler("120", (sender, eventData) =>
+            this.StopPositioningSuccess = new MessageBusEventHandler(MessageConsts.StopPositioningSuccess, (sender, eventData) =>
             {
                 this.HandleStopPosititioningSuccess(eventData);
             });
