@@ -1204,11 +1204,4 @@ namespace Quadarix.Mobile.AndroidApp
 		}
 	}
 }
-
-namespace Quadarix.Mobile.AndroidApp.Resources
-{
-	public class R : Resource
-	{
-	}
-}
 #pragma warning restore 1591

@@ -5,7 +5,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using Com.Lilarcor.Cheeseknife;
-using Quadarix.Mobile.AndroidApp.Resources;
 using Quadarix.Mobile.ViewModels;
 
 namespace Quadarix.Mobile.AndroidApp
@@ -204,7 +203,7 @@ namespace Quadarix.Mobile.AndroidApp
 
             // Spinner positions are used as values: the sensor option position is cast to
             // SensorOption, so the SensorOptions array order must match the enum.
-            var adapter = ArrayAdapter.CreateFromResource(Activity, R.Array.SensorOptions, Android.Resource.Layout.SimpleSpinnerItem);
+            var adapter = ArrayAdapter.CreateFromResource(Activity, Resource.Array.SensorOptions, Android.Resource.Layout.SimpleSpinnerItem);
 
             adapter.SetDropDownViewResource(Android.Resource.Layout.SimpleSpinnerDropDownItem);
             sensorOption.Adapter = adapter;
@@ -212,7 +211,7 @@ namespace Quadarix.Mobile.AndroidApp
             var address = _currentEditDialog.FindViewById<EditText>(Resource.Id.txtAddress);
             var zones = new Spinner[ZoneSpinners.Length];
 
-            var zoneAdapter = ArrayAdapter.CreateFromResource(Activity, R.Array.ServerZones, Android.Resource.Layout.SimpleSpinnerItem);
+            var zoneAdapter = ArrayAdapter.CreateFromResource(Activity, Resource.Array.ServerZones, Android.Resource.Layout.SimpleSpinnerItem);
 
             zoneAdapter.SetDropDownViewResource(Android.Resource.Layout.SimpleSpinnerDropDownItem);
 
