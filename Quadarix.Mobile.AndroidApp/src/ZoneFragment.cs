@@ -6,6 +6,7 @@ using Android.Views;
 using Android.Widget;
 using Quadarix.Mobile.Common;
 using Quadarix.Mobile.ViewModels;
+using Quadarix.Mobile.Core;
 using Com.Lilarcor.Cheeseknife;
 using Quadarix.Mobile.HttpClient;
 
@@ -204,9 +205,9 @@ namespace Quadarix.Mobile.AndroidApp
 
 		private void HandleSaveClick (object sender, EventArgs e)
 		{
-			// At 50 saved points Save is refused with a prompt, so the list never grows past 50
+			// At MaxPoints saved points Save is refused with a prompt, so the list never grows past it
 			// from this screen.
-			if (_model != null && _model.Points.Count >= 50) {
+			if (_model != null && _model.Points.Count >= Constants.MaxPoints) {
 				AppData.Instance.AppLayer.ShowPromptWithOneOption (GetString (Resource.String.limit_reached), GetString (Resource.String.maximum_point_diplay), GetString (Resource.String.ok));
 			} else if (_parent != null && IsAvailable ()) {
 				_parent.Save ();
