@@ -152,11 +152,11 @@ namespace Quadarix.Mobile.ViewModels
     public class EvenOddWateringItem : ScheduleItem
     {
         public bool WaterOddDays { get; set; }
-        public EvenOddWateringItem(bool useEvenDays, DateTime startTime, int durationMinutes, int serverId)
+        public EvenOddWateringItem(bool waterOddDays, DateTime startTime, int durationMinutes, int serverId)
             : base(WaterDays.EvenOddDays, startTime, durationMinutes, serverId)
         {
             // The constructor argument is stored directly as WaterOddDays, so true means odd days.
-            WaterOddDays = useEvenDays;
+            WaterOddDays = waterOddDays;
         }
 
         public override string GetValue()
