@@ -186,7 +186,7 @@ namespace Quadarix.Mobile.ViewModels
         {
             return new ZonePoint
             {
-                Inches = 0xb4,
+                Inches = 180,
                 Angle = 0
             };
         }
