@@ -89,7 +89,6 @@ namespace Quadarix.Mobile.Core
 
         public void EraseZoneSuccess()
         {
-            // Erase posts "116" and recall posts "115"; the codes do not follow method order.
             _bus.Post(MessageConsts.EraseZoneSuccess, this, null);
         }
 
@@ -114,10 +113,6 @@ namespace Quadarix.Mobile.Core
             _bus.Post(MessageConsts.StopPositioningSuccess, this, response);
         }
 
-        /// <summary>
-        /// Revolution result uses "119" while stop positioning uses "120"; subscribers depend on
-        /// these exact pairs.
-        /// </summary>
         public void SetRevolutionSuccess(SetRevolutionsResult model)
         {
             _bus.Post(MessageConsts.SetRevolutionsSuccess, this, model);
