@@ -144,6 +144,7 @@ namespace AndroidHost
             switch (words[0])
             {
                 case "screen":
+                    Device.DrawPass();
                     foreach (var line in Screen())
                         Print(line);
                     break;
